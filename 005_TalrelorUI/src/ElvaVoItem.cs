@@ -19,7 +19,7 @@ namespace Talrelor.UI
                 "IsAccessible",
                 typeof(bool),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((bool)true));
+                new FrameworkPropertyMetadata((bool)true, IsAccessibleChanged));
 
         /// <summary>
         /// Gets or sets a value indicating the accessibilty state (this is not the same as IsEnabled).
@@ -55,7 +55,7 @@ namespace Talrelor.UI
                 "ExpandedImageIndex",
                 typeof(int),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((int)1));
+                new FrameworkPropertyMetadata((int)1, ExpandedImageIndexPropertyChanged));
         /// <summary>
         /// Gets or sets a value indicating the expanded image source.
         /// </summary>
@@ -138,7 +138,7 @@ namespace Talrelor.UI
                 "UnexpandedImageIndex",
                 typeof(int),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((int)0));
+                new FrameworkPropertyMetadata((int)0, UnexpandedImageIndexPropertyChanged));
         /// <summary>
         /// Gets or sets a value indicating the unexpanded image source.
         /// </summary>

@@ -199,7 +199,7 @@ namespace Talrelor.UI
             double bottomNodeY = rec2.Y;
 
             // DeselectNode removes entries from selectedNodes while this loop indexes it, so the
-            // entry that slides into position i is not checked on this pass.
+            // loop steps back to check the entry that slides into position i.
             for (int i = 0; i < this.selectedNodes.Count; ++i)
             {
                 object thisNode = this.selectedNodes[i];
@@ -209,6 +209,7 @@ namespace Talrelor.UI
                 if (rec3.Y < topNodeY || rec3.Y > bottomNodeY)
                 {
                     this.DeselectNode(thisNode);
+                    i--;
                 }
 
             }
@@ -462,15 +463,17 @@ namespace Talrelor.UI
                     // taken when the drag starts.
                     this.copiedNodes = this.SelectedNodes;
 
-                    // dropNode is cleared here, so OnDragOver reports no drop effect until a drop
-                    // target is set.
+                    // dropNode is cleared here. OnDragOver resolves it from the pointer while the
+                    // drag runs.
                     this.dropNode = null;
 
                     this.dragging = true;
 
                     // DoDragDrop blocks until the drop finishes. The dragging flag stops
-                    // OnMouseMove from starting a second drag meanwhile.
+                    // OnMouseMove from starting a second drag meanwhile, and is reset when the
+                    // drag ends, wherever it ends.
                     DragDrop.DoDragDrop(this, this.copiedNodes, DragDropEffects.All);
+                    this.dragging = false;
 
                 }
 
@@ -651,8 +654,9 @@ namespace Talrelor.UI
             {
                 if (this.allowCopy == true || this.allowMoving == true)
                 {
-                    // No target has been resolved during the drag, so the None effect shows a
-                    // no-drop cursor.
+                    // The target is the item under the pointer, as in OnDrop. Over empty space
+                    // the None effect shows a no-drop cursor.
+                    this.dropNode = GetNodeAt(e.GetPosition(this));
                     if (this.dropNode != null)
                     {
                         e.Effects = DragDropEffects.Copy;
@@ -707,7 +711,12 @@ namespace Talrelor.UI
                     {
                         // The node is removed from its source parent before being added to the
                         // drop target, because a WPF element can have only one logical parent.
-                        sourceParentElvaVoItem.Items.Remove(e.Node);
+                        // A top-level node's Parent is the tree, which maps to no item, so it
+                        // is removed from the tree's own Items.
+                        if (sourceParentElvaVoItem != null)
+                            sourceParentElvaVoItem.Items.Remove(e.Node);
+                        else
+                            this.Items.Remove(e.Node);
                         if (this.allowDuplicate == false && destinationParentElvaVoItem.Items.Contains(e.Node))
                         {
                             thisElvaVoItem.ToolTip = e.ProposedName;
@@ -850,7 +859,8 @@ namespace Talrelor.UI
                     foreach (object copiedNode in this.copiedNodes)
                     {
                         nodeElvaVoItem = GetElvaVoItem(this.SelectedItem);
-                        nodeElvaVoItem.Items.Contains(copiedNode);
+                        if (nodeElvaVoItem.Items.Contains(copiedNode))
+                            duplicateFound = true;
                     }
                 }
 
