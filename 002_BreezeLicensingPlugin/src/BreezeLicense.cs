@@ -966,6 +966,12 @@ namespace BreezeLicensingPlugin
 						}
 					}
 				}
+				else
+				{
+					LicenseViewData childNode = new LicenseViewData(listData);
+					childNode.TabIndex = counter;
+					productNode.Children.Add(childNode);
+				}
 				counter++;
 			}
 			if (olswsSerial != "")
