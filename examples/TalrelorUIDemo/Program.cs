@@ -22,8 +22,9 @@ namespace TalrelorUIDemo
 		public static void Main()
 		{
 			ElvaVo tree = new ElvaVo();
-			tree.CheckBoxes = true;
+			// Turning multi-select on hides the check boxes, so it is set first.
 			tree.MultiSelect = true;
+			tree.CheckBoxes = true;
 			tree.AllowLabelEdit = true;
 			tree.AllowMoving = true;
 			tree.AllowCopy = true;
