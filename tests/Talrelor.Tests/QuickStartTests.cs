@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Talrelor.Empower.QuickStart;
 using Xunit;
 
@@ -22,6 +23,10 @@ namespace Talrelor.Tests
 			{
 				try
 				{
+					for (int i = 0; i < 50 && Process.GetProcessesByName("QUICKSTART").Length == 0; i++)
+					{
+						Thread.Sleep(100);
+					}
 					Assert.Equal("QuickStart notified successfully.", synchronizer.NotifyQuickStart(7));
 				}
 				finally
