@@ -1078,7 +1078,8 @@ namespace Talrelor.UI
             }
             else
             {
-                coloring.ForeColor = elvaVoItem.Foreground;
+                if (elvaVoItem.Foreground != SystemColors.HighlightTextBrush)
+                    coloring.ForeColor = elvaVoItem.Foreground;
                 if (elvaVoItem.Background != SystemColors.HighlightBrush)
                     coloring.BackColor = elvaVoItem.Background;
             }

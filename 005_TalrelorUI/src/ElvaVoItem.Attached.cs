@@ -64,6 +64,8 @@ namespace Talrelor.UI
           img.Margin = new Thickness (0, 0, 2, 0);
           img.MouseLeftButtonDown += new MouseButtonEventHandler (img_MouseLeftButtonDown);
           stackPanel.Children.Add (img);
+          UnexpandedImageIndex = unexpandedImageIndex;
+          ExpandedImageIndex = expandedImageIndex;
 
           edited = false;
           textBox = new TextBox ();

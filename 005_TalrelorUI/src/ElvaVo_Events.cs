@@ -145,7 +145,7 @@ namespace Talrelor.UI
                     // A plain click replaces the whole selection with the clicked node, which also
                     // becomes the anchor for a later Shift-click.
                     if (this.selectedNodes.Count > 0)
-                        this.DeselectAllNodes();
+                        this.DeselectAllNodes(this.Items);
 
                     SelectNode(selected);
 
