@@ -45,8 +45,7 @@ namespace Talrelor.Empower.QuickStart
         /// <returns>A confirmation message as a string used for logging and debugging purposes.</returns>
         public string NotifyQuickStart(int intMsg)
         {
-            // Set before sending, so it stays unless SendMsg throws. A false result from
-            // PostMessage does not change it.
+            // Set before sending, so it stays unless SendMsg throws or PostMessage returns false.
             returnMessage = "QuickStart notified successfully.";
             SendMsg(intMsg); // send the Message
             return returnMessage; //return the return value or error message
@@ -70,7 +69,10 @@ namespace Talrelor.Empower.QuickStart
                 IntPtr QSWin = myProc[0].MainWindowHandle; //grab the handle to the main window of the first quickstart process.
                 // PostMessage queues the message without waiting, so success means only that it
                 // was posted, not handled. intMsg travels in wParam.
-                PostMessage(QSWin, WM_COMMAND, intMsg, 0); //Post windows command message, along with an integer command
+                if (!PostMessage(QSWin, WM_COMMAND, intMsg, 0)) //Post windows command message, along with an integer command
+                {
+                    returnMessage = "QuickStart could not be notified - the command could not be posted.";
+                }
             }
             catch (Exception err)
             {

@@ -235,7 +235,7 @@ namespace Talrelor.UI
         /// <param name="e">See MSDN for details.</param>
         private void TreeViewItem_Expanded (object sender, RoutedEventArgs e)
         {
-          if (treeView != null)
+          if (treeView != null && e.OriginalSource == sender)
           {
             // Items here is the hiding property, so this counts the host TreeViewItem's children
             // when there is a host. Expanding a childless node changes no image and raises no tree
@@ -289,7 +289,7 @@ namespace Talrelor.UI
         /// <param name="e">See MSDN for details.</param>
         private void TreeViewItem_Collapsed (object sender, RoutedEventArgs e)
         {
-          if (treeView != null)
+          if (treeView != null && e.OriginalSource == sender)
           {
             // Unlike expansion, the collapsed image and events apply even when the node has no
             // children.
@@ -415,9 +415,16 @@ namespace Talrelor.UI
             if (obj is TreeViewItem && !(obj is ElvaVoItem) && setTreeViewItem)
             {
               setTreeViewItem = false;
+              // Loaded and DataContextChanged both come here, so the handlers leave the
+              // previous host before they are added to the current one.
+              if (TreeViewItem != null)
+              {
+                TreeViewItem.Expanded -= new RoutedEventHandler (TreeViewItem_Expanded);
+                TreeViewItem.Collapsed -= new RoutedEventHandler (TreeViewItem_Collapsed);
+              }
               TreeViewItem = (TreeViewItem)obj;
               // Expanded and Collapsed bubble, so these handlers also run when any TreeViewItem
-              // under the host changes state.
+              // under the host changes state. They act only on the host's own events.
               TreeViewItem.Expanded += new RoutedEventHandler (TreeViewItem_Expanded);
               TreeViewItem.Collapsed += new RoutedEventHandler (TreeViewItem_Collapsed);
             }

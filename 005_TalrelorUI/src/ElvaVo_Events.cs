@@ -1028,7 +1028,7 @@ namespace Talrelor.UI
             {
                 e.Handled = true;
                 ElvaVoItem thisElvaVoItem = GetElvaVoItem(this.SelectedItem);
-                if (thisElvaVoItem != null && thisElvaVoItem.Parent != null)
+                if (thisElvaVoItem != null && thisElvaVoItem.Parent != null && !(thisElvaVoItem.Parent is ElvaVo))
                 {
                     ElvaVoItem parentElvaVoItem = GetElvaVoItem(thisElvaVoItem.Parent);
 
@@ -1051,7 +1051,7 @@ namespace Talrelor.UI
             {
                 e.Handled = true;
                 ElvaVoItem thisElvaVoItem = GetElvaVoItem(this.SelectedItem);
-                if (thisElvaVoItem != null && thisElvaVoItem.Parent != null)
+                if (thisElvaVoItem != null && thisElvaVoItem.Parent != null && !(thisElvaVoItem.Parent is ElvaVo))
                 {
                     ElvaVoItem parentElvaVoItem = GetElvaVoItem(thisElvaVoItem.Parent);
 

@@ -154,7 +154,8 @@ namespace Talrelor.UI
                 }
             }
 
-            TypeConverter valueTypeConverter = TypeDescriptor.GetConverter(targetType);
+            // Without a TargetType there is no converter, and the value is not converted.
+            TypeConverter valueTypeConverter = targetType != null ? TypeDescriptor.GetConverter(targetType) : null;
 
             object convertedValueType = null;
             if (valueTypeConverter != null)

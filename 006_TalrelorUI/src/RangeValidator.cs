@@ -18,6 +18,9 @@ namespace Talrelor.UI
         /// </summary>
         private RangeChecker<T> rangeChecker;
 
+        private RangeBoundaryType lowerBoundType;
+        private RangeBoundaryType upperBoundType;
+
         /// <summary>
         /// Initializes a new instance of the RangeValidator class.
         /// </summary>
@@ -31,6 +34,8 @@ namespace Talrelor.UI
             // side, or an upper bound below the lower, throws ArgumentException when the validator
             // is built, not when a value is checked.
             this.rangeChecker = new RangeChecker<T>(lowerBound, lowerBoundType, upperBound, upperBoundType);
+            this.lowerBoundType = lowerBoundType;
+            this.upperBoundType = upperBoundType;
         }
 
         /// <summary>
@@ -42,12 +47,14 @@ namespace Talrelor.UI
         {
             bool isInvalid = false;
 
-            // A null value counts as valid whatever boundary types are set. Only a non-null value
+            // A null value is valid only when both boundary types are Ignore. Only a non-null value
             // reaches the range check.
             bool valueIsNull = objectToValidate == null;
             // The value is cast to T, and CompareTo then compares it against each bound as is. The
             // value must be of a type the bounds can compare against.
-            isInvalid = !valueIsNull && !this.rangeChecker.IsInRange((T)objectToValidate);
+            isInvalid = valueIsNull
+                ? (this.lowerBoundType != RangeBoundaryType.Ignore || this.upperBoundType != RangeBoundaryType.Ignore)
+                : !this.rangeChecker.IsInRange((T)objectToValidate);
 
             if (isInvalid)
             {

@@ -36,7 +36,7 @@ namespace Talrelor.UI
         protected internal bool IsValid(string stringToValidate)
         {
             bool isInvalid = false;
-            // A null string is invalid here, unlike RangeValidator, which accepts null.
+            // A null string is invalid here, whatever the boundary types.
             if (stringToValidate != null)
             {
                 // Length counts UTF-16 code units, so a character outside the Basic Multilingual

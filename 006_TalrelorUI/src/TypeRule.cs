@@ -70,15 +70,14 @@ namespace Talrelor.UI
 
             if (invalid)
             {
-                // The message is picked by the TypeCode of ExpectedType. Each code that builds a
-                // ValidationResult has its own localized text.
+                // The message is picked by the TypeCode of ExpectedType. Decimal shares the number
+                // text, and the unsigned types share the whole-number texts.
                 switch (Type.GetTypeCode(expectedType))
                 {
                     case TypeCode.DateTime:
                         result = new ValidationResult(false, ValidatorStrings.VAL_INVALID_DATETIME);
                         break;
                     case TypeCode.Decimal:
-                        break;
                     case TypeCode.Double:
                         result = new ValidationResult(false, ValidatorStrings.VAL_INVALID_DOUBLE);
                         break;
@@ -97,10 +96,11 @@ namespace Talrelor.UI
                     case TypeCode.String:
                         break;
                     case TypeCode.UInt16:
-                        break;
                     case TypeCode.UInt32:
+                        result = new ValidationResult(false, ValidatorStrings.VAL_INVALID_INT);
                         break;
                     case TypeCode.UInt64:
+                        result = new ValidationResult(false, ValidatorStrings.VAL_INVALID_LONG);
                         break;
                     case TypeCode.Boolean:
                         result = new ValidationResult(false, ValidatorStrings.VAL_INVALID_BOOL);

@@ -30,8 +30,10 @@ namespace Talrelor.Tests
 			Assert.True(upperOnly.IsValid(int.MinValue));
 			Assert.False(upperOnly.IsValid(10));
 
-			// A null value passes whatever the bounds.
-			Assert.True(inclusive.IsValid(null));
+			// A null value fails while either side is active; with both sides ignored it passes.
+			Assert.False(inclusive.IsValid(null));
+			Assert.False(upperOnly.IsValid(null));
+			Assert.True(new RangeValidator(null, RangeBoundaryType.Ignore, null, RangeBoundaryType.Ignore).IsValid(null));
 		}
 
 		[Fact]
