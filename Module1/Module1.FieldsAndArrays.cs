@@ -19,7 +19,7 @@ internal partial class Module1 {
     internal unsafe static void* bvr(FieldBool* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -39,7 +39,7 @@ internal partial class Module1 {
     internal unsafe static void* bvw(FieldCString* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -56,7 +56,7 @@ internal partial class Module1 {
     internal unsafe static void* bwb(FieldFormula* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -73,7 +73,7 @@ internal partial class Module1 {
     internal unsafe static void* bwg(FieldOleDate* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -90,7 +90,7 @@ internal partial class Module1 {
     internal unsafe static void* bwl(FieldBoolType* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -107,7 +107,7 @@ internal partial class Module1 {
     internal unsafe static void* bwq(FieldStructure* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -124,7 +124,7 @@ internal partial class Module1 {
     internal unsafe static void* bwv(FieldEnumBmp* self, uint flags) {
         cid((FieldDef*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -192,7 +192,7 @@ internal partial class Module1 {
     internal unsafe static void* bxf(FieldDefs* self, uint flags) {
         ccn((me*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -221,7 +221,7 @@ internal partial class Module1 {
     internal unsafe static void* bxo(FieldDefPtrs* self, uint flags) {
         cgs((MObArray*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -282,7 +282,7 @@ internal partial class Module1 {
     internal unsafe static void* byg(mf* self, uint flags) {
         cgs((MObArray*)self);
         if ((flags & 1) != 0) {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }
@@ -326,7 +326,7 @@ internal partial class Module1 {
                 newData = (double*)(civ((uint)(count << 3)));
                 uint byteCount = (uint)(*((int*)((byte*)self + 8)) * 8);
                 void* oldData = *((void**)((byte*)self + 4));
-                int result = memcpy_s((void*)newData, byteCount, oldData, byteCount);
+                int result = memcpy_s(newData, byteCount, oldData, byteCount);
                 // memcpy_s results 0 and 80 both let the shrink continue. Result 12 raises a
                 // memory exception, and any other result raises invalid-argument.
                 if ((result != 0) && (result != 80)) {
@@ -548,7 +548,7 @@ internal partial class Module1 {
                 newData = (uint*)(civ((uint)(count << 2)));
                 uint byteCount = (uint)(*((int*)((byte*)self + 8)) * 4);
                 void* oldData = *((void**)((byte*)self + 4));
-                int result = memcpy_s((void*)newData, byteCount, oldData, byteCount);
+                int result = memcpy_s(newData, byteCount, oldData, byteCount);
                 // Results 0 and 80 continue, 12 raises a memory exception, and anything else
                 // raises invalid-argument.
                 if ((result != 0) && (result != 80)) {
@@ -742,7 +742,7 @@ internal partial class Module1 {
                 newData = (int*)(civ((uint)(count << 2)));
                 uint byteCount = (uint)(*((int*)((byte*)self + 8)) * 4);
                 void* oldData = *((void**)((byte*)self + 4));
-                int result = memcpy_s((void*)newData, byteCount, oldData, byteCount);
+                int result = memcpy_s(newData, byteCount, oldData, byteCount);
                 // Results 0 and 80 continue, 12 raises a memory exception, and anything else
                 // raises invalid-argument.
                 if ((result != 0) && (result != 80)) {

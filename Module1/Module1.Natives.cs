@@ -118,39 +118,39 @@ internal partial class Module1
 	// Strings
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool cga(ATL.bm* h)
+	internal unsafe static bool cga(ATL.bm* self)
 	{
-		return chb(h)==0;
+		return chb(self)==0;
 	}
 
-	internal unsafe static int chb(ATL.bm* h)
+	internal unsafe static int chb(ATL.bm* self)
 	{
-		return *((int*)(*((byte**)h)-4));
+		return *((int*)(*((byte**)self)-4));
 	}
 
-	internal unsafe static sbyte* chc(ATL.bm* h)
+	internal unsafe static sbyte* chc(ATL.bm* self)
 	{
-		return *((sbyte**)h);
+		return *((sbyte**)self);
 	}
 
-	internal unsafe static void cgp(ATL.bh* h)
+	internal unsafe static void cgp(ATL.bh* self)
 	{
 		sbyte empty=0;
-		*((sbyte**)h)=null;
-		cgq(h, &empty);
+		*((sbyte**)self)=null;
+		cgq(self, &empty);
 	}
 
-	internal unsafe static void cgp(ATL.bh* h, ATL.bh* l)
+	internal unsafe static void cgp(ATL.bh* self, ATL.bh* other)
 	{
-		*((sbyte**)h)=null;
-		cgq(h, l);
+		*((sbyte**)self)=null;
+		cgq(self, other);
 	}
 
 	/// <summary>
 	/// Assigns a copy of lpsz. The new text is stored before the old is released, so a string can
 	/// be assigned its own text.
 	/// </summary>
-	internal unsafe static void cgq(ATL.bh* h, sbyte* lpsz)
+	internal unsafe static void cgq(ATL.bh* self, sbyte* lpsz)
 	{
 		int length=0;
 		while(lpsz[length]!=0)
@@ -160,55 +160,55 @@ internal partial class Module1
 		byte* block=(byte*)@new((uint)(length+5));
 		*((int*)block)=length;
 		Buffer.MemoryCopy(lpsz, block+4, length+1, length+1);
-		sbyte* old=*((sbyte**)h);
-		*((sbyte**)h)=(sbyte*)(block+4);
+		sbyte* old=*((sbyte**)self);
+		*((sbyte**)self)=(sbyte*)(block+4);
 		if(old!=null)
 		{
 			delete((byte*)old-4);
 		}
 	}
 
-	internal unsafe static void cgq(ATL.bh* h, ATL.bh* l)
+	internal unsafe static void cgq(ATL.bh* self, ATL.bh* other)
 	{
-		cgq(h, chc((ATL.bm*)l));
+		cgq(self, chc((ATL.bm*)other));
 	}
 
-	internal unsafe static void cgr(ATL.bh* h)
+	internal unsafe static void cgr(ATL.bh* self)
 	{
-		delete(*((byte**)h)-4);
+		delete(*((byte**)self)-4);
 	}
 
 	/// <summary>
 	/// Empties a string array: releases each string, then the buffer.
 	/// </summary>
-	internal unsafe static void cgo(CStringArray* h)
+	internal unsafe static void cgo(CStringArray* self)
 	{
-		for(int i=0; i<*((int*)((byte*)h+8)); i++)
+		for(int i=0; i<*((int*)((byte*)self+8)); i++)
 		{
-			cgr((ATL.bh*)(*((byte**)((byte*)h+4))+i*4));
+			cgr((ATL.bh*)(*((byte**)((byte*)self+4))+i*4));
 		}
-		chd(*((void**)((byte*)h+4)));
-		*((void**)((byte*)h+4))=null;
-		*((int*)((byte*)h+8))=0;
-		*((int*)((byte*)h+12))=0;
+		chd(*((void**)((byte*)self+4)));
+		*((void**)((byte*)self+4))=null;
+		*((int*)((byte*)self+8))=0;
+		*((int*)((byte*)self+12))=0;
 	}
 
-	internal unsafe static void cgn(MStringArray* h, MStringArray* l)
+	internal unsafe static void cgn(MStringArray* self, MStringArray* other)
 	{
-		if(h==l)
+		if(self==other)
 		{
 			return;
 		}
-		cgo((CStringArray*)h);
-		int count=*((int*)((byte*)l+8));
+		cgo((CStringArray*)self);
+		int count=*((int*)((byte*)other+8));
 		byte* data=count!=0 ? (byte*)civ((uint)(count*4)) : null;
 		for(int i=0; i<count; i++)
 		{
-			cgp((ATL.bh*)(data+i*4), (ATL.bh*)(*((byte**)((byte*)l+4))+i*4));
+			cgp((ATL.bh*)(data+i*4), (ATL.bh*)(*((byte**)((byte*)other+4))+i*4));
 		}
-		*((byte**)((byte*)h+4))=data;
-		*((int*)((byte*)h+8))=count;
-		*((int*)((byte*)h+12))=count;
+		*((byte**)((byte*)self+4))=data;
+		*((int*)((byte*)self+8))=count;
+		*((int*)((byte*)self+12))=count;
 	}
 
 	// Arrays
@@ -217,7 +217,7 @@ internal partial class Module1
 	/// Sets the element count; new elements are zeroed. Count 0 frees the buffer. A grow-by of -1
 	/// keeps the one stored at +16; the buffer grows by at least that much.
 	/// </summary>
-	private unsafe static void SetSize(void* h, int nNewSize, int nGrowBy, int elementSize)
+	private unsafe static void SetSize(void* self, int nNewSize, int nGrowBy, int elementSize)
 	{
 		if(nNewSize<0)
 		{
@@ -225,11 +225,11 @@ internal partial class Module1
 		}
 		if(nGrowBy>=0)
 		{
-			*((int*)((byte*)h+16))=nGrowBy;
+			*((int*)((byte*)self+16))=nGrowBy;
 		}
-		int size=*((int*)((byte*)h+8));
-		int capacity=*((int*)((byte*)h+12));
-		byte* data=*((byte**)((byte*)h+4));
+		int size=*((int*)((byte*)self+8));
+		int capacity=*((int*)((byte*)self+12));
+		byte* data=*((byte**)((byte*)self+4));
 		if(nNewSize==0)
 		{
 			chd(data);
@@ -238,7 +238,7 @@ internal partial class Module1
 		}
 		else if(nNewSize>capacity)
 		{
-			int newCapacity=Math.Max(nNewSize, capacity+Math.Max(*((int*)((byte*)h+16)), 1));
+			int newCapacity=Math.Max(nNewSize, capacity+Math.Max(*((int*)((byte*)self+16)), 1));
 			byte* newData=(byte*)civ((uint)(newCapacity*elementSize));
 			if(size!=0)
 			{
@@ -252,99 +252,99 @@ internal partial class Module1
 		{
 			Zero(data+size*elementSize, (nNewSize-size)*elementSize);
 		}
-		*((byte**)((byte*)h+4))=data;
-		*((int*)((byte*)h+8))=nNewSize;
-		*((int*)((byte*)h+12))=capacity;
+		*((byte**)((byte*)self+4))=data;
+		*((int*)((byte*)self+8))=nNewSize;
+		*((int*)((byte*)self+12))=capacity;
 	}
 
 	/// <summary>
 	/// Makes room for nCount elements at nIndex, moving the tail up; an index past the end grows
 	/// the array to it. Returns the first element of the gap.
 	/// </summary>
-	private unsafe static byte* OpenGap(void* h, int nIndex, int nCount, int elementSize)
+	private unsafe static byte* OpenGap(void* self, int nIndex, int nCount, int elementSize)
 	{
 		if(nIndex<0 || nCount<=0)
 		{
 			AfxThrowInvalidArgException();
 		}
-		int size=*((int*)((byte*)h+8));
+		int size=*((int*)((byte*)self+8));
 		if(nIndex>=size)
 		{
-			SetSize(h, nIndex+nCount, -1, elementSize);
+			SetSize(self, nIndex+nCount, -1, elementSize);
 		}
 		else
 		{
-			SetSize(h, size+nCount, -1, elementSize);
-			byte* at=*((byte**)((byte*)h+4))+nIndex*elementSize;
+			SetSize(self, size+nCount, -1, elementSize);
+			byte* at=*((byte**)((byte*)self+4))+nIndex*elementSize;
 			uint tail=(uint)((size-nIndex)*elementSize);
 			bpf(at+nCount*elementSize, tail, at, tail);
 			Zero(at, nCount*elementSize);
 		}
-		return *((byte**)((byte*)h+4))+nIndex*elementSize;
+		return *((byte**)((byte*)self+4))+nIndex*elementSize;
 	}
 
-	internal unsafe static void cgd(CObArray* h, int nNewSize, int nGrowBy)
+	internal unsafe static void cgd(CObArray* self, int nNewSize, int nGrowBy)
 	{
-		SetSize(h, nNewSize, nGrowBy, 4);
+		SetSize(self, nNewSize, nGrowBy, 4);
 	}
 
-	internal unsafe static void byr(lz* h, int nNewSize, int nGrowBy)
+	internal unsafe static void byr(lz* self, int nNewSize, int nGrowBy)
 	{
-		SetSize(h, nNewSize, nGrowBy, 8);
+		SetSize(self, nNewSize, nGrowBy, 8);
 	}
 
-	internal unsafe static void bzm(ma* h, int nNewSize, int nGrowBy)
+	internal unsafe static void bzm(ma* self, int nNewSize, int nGrowBy)
 	{
-		SetSize(h, nNewSize, nGrowBy, 4);
+		SetSize(self, nNewSize, nGrowBy, 4);
 	}
 
-	internal unsafe static void cah(mb* h, int nNewSize, int nGrowBy)
+	internal unsafe static void cah(mb* self, int nNewSize, int nGrowBy)
 	{
-		SetSize(h, nNewSize, nGrowBy, 4);
+		SetSize(self, nNewSize, nGrowBy, 4);
 	}
 
 	/// <summary>
 	/// Sets element nIndex, growing the array when nIndex is at or past the end.
 	/// </summary>
-	private unsafe static void SetAtGrow<T>(void* h, int nIndex, T newElement) where T : unmanaged
+	private unsafe static void SetAtGrow<T>(void* self, int nIndex, T newElement) where T : unmanaged
 	{
 		if(nIndex<0)
 		{
 			AfxThrowInvalidArgException();
 		}
-		if(nIndex>=*((int*)((byte*)h+8)))
+		if(nIndex>=*((int*)((byte*)self+8)))
 		{
-			SetSize(h, nIndex+1, -1, sizeof(T));
+			SetSize(self, nIndex+1, -1, sizeof(T));
 		}
-		*(*((T**)((byte*)h+4))+nIndex)=newElement;
+		*(*((T**)((byte*)self+4))+nIndex)=newElement;
 	}
 
-	internal unsafe static void cgh(CObArray* h, int nIndex, CObject* newElement)
+	internal unsafe static void cgh(CObArray* self, int nIndex, CObject* newElement)
 	{
-		SetAtGrow(h, nIndex, (IntPtr)newElement);
+		SetAtGrow(self, nIndex, (IntPtr)newElement);
 	}
 
-	internal unsafe static void byy(lz* h, int nIndex, double* newElement)
+	internal unsafe static void byy(lz* self, int nIndex, double* newElement)
 	{
-		SetAtGrow(h, nIndex, *newElement);
+		SetAtGrow(self, nIndex, *newElement);
 	}
 
-	internal unsafe static void bzt(ma* h, int nIndex, uint* newElement)
+	internal unsafe static void bzt(ma* self, int nIndex, uint* newElement)
 	{
-		SetAtGrow(h, nIndex, *newElement);
+		SetAtGrow(self, nIndex, *newElement);
 	}
 
-	internal unsafe static void cao(mb* h, int nIndex, int* newElement)
+	internal unsafe static void cao(mb* self, int nIndex, int* newElement)
 	{
-		SetAtGrow(h, nIndex, *newElement);
+		SetAtGrow(self, nIndex, *newElement);
 	}
 
 	/// <summary>
 	/// Inserts nCount copies of newElement at nIndex.
 	/// </summary>
-	internal unsafe static void cgg(CObArray* h, int nIndex, CObject* newElement, int nCount)
+	internal unsafe static void cgg(CObArray* self, int nIndex, CObject* newElement, int nCount)
 	{
-		CObject** at=(CObject**)OpenGap(h, nIndex, nCount, 4);
+		CObject** at=(CObject**)OpenGap(self, nIndex, nCount, 4);
 		for(int i=0; i<nCount; i++)
 		{
 			at[i]=newElement;
@@ -354,7 +354,7 @@ internal partial class Module1
 	/// <summary>
 	/// Inserts every element of pNewArray at nStartIndex.
 	/// </summary>
-	internal unsafe static void cgg(CObArray* h, int nStartIndex, CObArray* pNewArray)
+	internal unsafe static void cgg(CObArray* self, int nStartIndex, CObArray* pNewArray)
 	{
 		if(pNewArray==null)
 		{
@@ -363,7 +363,7 @@ internal partial class Module1
 		int count=*((int*)((byte*)pNewArray+8));
 		if(count>0)
 		{
-			CObject** at=(CObject**)OpenGap(h, nStartIndex, count, 4);
+			CObject** at=(CObject**)OpenGap(self, nStartIndex, count, 4);
 			for(int i=0; i<count; i++)
 			{
 				at[i]=*(*((CObject***)((byte*)pNewArray+4))+i);
@@ -374,69 +374,69 @@ internal partial class Module1
 	/// <summary>
 	/// Takes element nIndex out of the array and returns it; the elements after it move down.
 	/// </summary>
-	internal unsafe static CObject* cgi(MObArray* h, int nIndex)
+	internal unsafe static CObject* cgi(MObArray* self, int nIndex)
 	{
-		int size=*((int*)((byte*)h+8));
+		int size=*((int*)((byte*)self+8));
 		if(nIndex<0 || nIndex>=size)
 		{
 			AfxThrowInvalidArgException();
 		}
-		CObject** at=*((CObject***)((byte*)h+4))+nIndex;
+		CObject** at=*((CObject***)((byte*)self+4))+nIndex;
 		CObject* element=*at;
 		uint tail=(uint)((size-nIndex-1)*4);
 		bpf(at, tail, at+1, tail);
-		*((int*)((byte*)h+8))=size-1;
+		*((int*)((byte*)self+8))=size-1;
 		return element;
 	}
 
 	/// <summary>
 	/// Empties an array that owns its elements: each is deleted, then the buffer is freed.
 	/// </summary>
-	internal unsafe static void cge(MObArray* h)
+	internal unsafe static void cge(MObArray* self)
 	{
-		for(int i=0; i<*((int*)((byte*)h+8)); i++)
+		for(int i=0; i<*((int*)((byte*)self+8)); i++)
 		{
-			delete(*(*((void***)((byte*)h+4))+i));
+			delete(*(*((void***)((byte*)self+4))+i));
 		}
-		cgd((CObArray*)h, 0, -1);
+		cgd((CObArray*)self, 0, -1);
 	}
 
 	/// <summary>
 	/// Teardown: an array that owns its elements (the int at +20) deletes them; the buffer is
 	/// freed either way.
 	/// </summary>
-	internal unsafe static void cgs(MObArray* h)
+	internal unsafe static void cgs(MObArray* self)
 	{
-		if(*((int*)((byte*)h+20))!=0)
+		if(*((int*)((byte*)self+20))!=0)
 		{
-			cge(h);
+			cge(self);
 		}
 		else
 		{
-			cgd((CObArray*)h, 0, -1);
+			cgd((CObArray*)self, 0, -1);
 		}
 	}
 
-	internal unsafe static void cct(mf* h, mf* l)
+	internal unsafe static void cct(mf* self, mf* other)
 	{
-		if(h!=l)
+		if(self!=other)
 		{
-			int count=*((int*)((byte*)l+8));
-			cgd((CObArray*)h, count, -1);
-			memcpy_s(*((void**)((byte*)h+4)), (uint)(count*4), *((void**)((byte*)l+4)), (uint)(count*4));
+			int count=*((int*)((byte*)other+8));
+			cgd((CObArray*)self, count, -1);
+			memcpy_s(*((void**)((byte*)self+4)), (uint)(count*4), *((void**)((byte*)other+4)), (uint)(count*4));
 		}
 	}
 
 	/// <summary>
-	/// Appends src's elements to h: the same pointers when shareElements is set, else copies made
+	/// Appends src's elements to self: the same pointers when shareElements is set, else copies made
 	/// through aqz.
 	/// </summary>
-	internal unsafe static void axn(bi* h, bi* src, [MarshalAs(UnmanagedType.U1)] bool shareElements)
+	internal unsafe static void axn(bi* self, bi* src, [MarshalAs(UnmanagedType.U1)] bool shareElements)
 	{
 		for(int i=0; i<*((int*)((byte*)src+8)); i++)
 		{
 			IdentDate* element=*(*((IdentDate***)((byte*)src+4))+i);
-			cgh((CObArray*)h, *((int*)((byte*)h+8)), (CObject*)(shareElements ? element : aqz(element)));
+			cgh((CObArray*)self, *((int*)((byte*)self+8)), (CObject*)(shareElements ? element : aqz(element)));
 		}
 	}
 
@@ -445,34 +445,34 @@ internal partial class Module1
 	/// <summary>
 	/// Field-definition teardown. The files show no member it releases.
 	/// </summary>
-	internal unsafe static void cid(FieldDef* h)
+	internal unsafe static void cid(FieldDef* self)
 	{
 	}
 
-	internal unsafe static void cie(FieldDef* h, FieldDef* l)
+	internal unsafe static void cie(FieldDef* self, FieldDef* other)
 	{
-		Buffer.MemoryCopy(l, h, 0x70, 0x70);
-	}
-
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool cit(FieldDefs* h, FieldDefs* l)
-	{
-		int count=*((int*)((byte*)h+8));
-		return count==*((int*)((byte*)l+8))
-			&& Same(*((void**)((byte*)h+4)), *((void**)((byte*)l+4)), count*0x70);
+		Buffer.MemoryCopy(other, self, 0x70, 0x70);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ciw(FieldDefPtrs* h, FieldDefPtrs* l)
+	internal unsafe static bool cit(FieldDefs* self, FieldDefs* other)
 	{
-		int count=*((int*)((byte*)h+8));
-		if(count!=*((int*)((byte*)l+8)))
+		int count=*((int*)((byte*)self+8));
+		return count==*((int*)((byte*)other+8))
+			&& Same(*((void**)((byte*)self+4)), *((void**)((byte*)other+4)), count*0x70);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ciw(FieldDefPtrs* self, FieldDefPtrs* other)
+	{
+		int count=*((int*)((byte*)self+8));
+		if(count!=*((int*)((byte*)other+8)))
 		{
 			return false;
 		}
 		for(int i=0; i<count; i++)
 		{
-			if(!Same(*(*((void***)((byte*)h+4))+i), *(*((void***)((byte*)l+4))+i), 0x70))
+			if(!Same(*(*((void***)((byte*)self+4))+i), *(*((void***)((byte*)other+4))+i), 0x70))
 			{
 				return false;
 			}
@@ -483,9 +483,9 @@ internal partial class Module1
 	/// <summary>
 	/// Inserts nCount copies of newElement at nIndex, copied through cie.
 	/// </summary>
-	internal unsafe static void ccl(me* h, int nIndex, FieldDef* newElement, int nCount)
+	internal unsafe static void ccl(me* self, int nIndex, FieldDef* newElement, int nCount)
 	{
-		byte* at=OpenGap(h, nIndex, nCount, 0x70);
+		byte* at=OpenGap(self, nIndex, nCount, 0x70);
 		for(int i=0; i<nCount; i++)
 		{
 			cie((FieldDef*)(at+i*0x70), newElement);
@@ -495,13 +495,13 @@ internal partial class Module1
 	/// <summary>
 	/// Tears down every definition, then frees the buffer.
 	/// </summary>
-	internal unsafe static void ccn(me* h)
+	internal unsafe static void ccn(me* self)
 	{
-		for(int i=0; i<*((int*)((byte*)h+8)); i++)
+		for(int i=0; i<*((int*)((byte*)self+8)); i++)
 		{
-			cid((FieldDef*)(*((byte**)((byte*)h+4))+i*0x70));
+			cid((FieldDef*)(*((byte**)((byte*)self+4))+i*0x70));
 		}
-		SetSize(h, 0, -1, 0x70);
+		SetSize(self, 0, -1, 0x70);
 	}
 
 	// Dates: a COleDateTime is a double serial at +0 and a status at +8 (0 valid, 2 null).
@@ -510,11 +510,11 @@ internal partial class Module1
 	/// Less-than counterpart of azf: orders only two valid dates, through the mapping of azh.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool azi(ATL.COleDateTime* h, ATL.COleDateTime* date)
+	internal unsafe static bool azi(ATL.COleDateTime* self, ATL.COleDateTime* date)
 	{
-		if(*((int*)((byte*)h+8))==0 && 0==*((int*)((byte*)date+8)))
+		if(*((int*)((byte*)self+8))==0 && 0==*((int*)((byte*)date+8)))
 		{
-			return azh(*((double*)h))<azh(*((double*)date));
+			return azh(*((double*)self))<azh(*((double*)date));
 		}
 		return false;
 	}
@@ -524,16 +524,16 @@ internal partial class Module1
 	/// aze uses, or status 2.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool azl(ATL.COleDateTime* h, ATL.COleDateTime* date)
+	internal unsafe static bool azl(ATL.COleDateTime* self, ATL.COleDateTime* date)
 	{
-		int v=*((int*)((byte*)h+8));
+		int v=*((int*)((byte*)self+8));
 		if(v!=*((int*)((byte*)date+8)))
 		{
 			return true;
 		}
 		if(v==0)
 		{
-			return !(*((double*)h)+5.787037037037037E-06>*((double*)date) && *((double*)h)-5.787037037037037E-06<*((double*)date));
+			return !(*((double*)self)+5.787037037037037E-06>*((double*)date) && *((double*)self)-5.787037037037037E-06<*((double*)date));
 		}
 		return v!=2;
 	}
@@ -541,39 +541,39 @@ internal partial class Module1
 	/// <summary>
 	/// Returns 1 when the two OraDate fields (44 bytes, from +8 to +52 of an IdentDate) match.
 	/// </summary>
-	internal unsafe static int cgt(OraDate* h, OraDate* l)
+	internal unsafe static int cgt(OraDate* self, OraDate* other)
 	{
-		return Same(h, l, 44) ? 1 : 0;
+		return Same(self, other, 44) ? 1 : 0;
 	}
 
 	/// <summary>
 	/// Copy constructor of the 64-byte IdentDate.
 	/// </summary>
-	internal unsafe static IdentDate* cgw(IdentDate* h, IdentDate* l)
+	internal unsafe static IdentDate* cgw(IdentDate* self, IdentDate* other)
 	{
-		Buffer.MemoryCopy(l, h, 64, 64);
-		return h;
+		Buffer.MemoryCopy(other, self, 64, 64);
+		return self;
 	}
 
 	// Trees: the head node is at +4; a node links left at +0, parent at +4 and right at +8, holds
 	// its value at +12 and its nil flag at +21, 24 bytes in all.
 
-	internal unsafe static void ata(std.bq* h)
+	internal unsafe static void ata(std.bq* self)
 	{
-		avv(h, *avy(h));
-		delete(*((void**)((byte*)h+4)));
+		avv(self, *avy(self));
+		delete(*((void**)((byte*)self+4)));
 	}
 
-	internal unsafe static void atc(std.br* h)
+	internal unsafe static void atc(std.br* self)
 	{
-		awe(h, *awh(h));
-		delete(*((void**)((byte*)h+4)));
+		awe(self, *awh(self));
+		delete(*((void**)((byte*)self+4)));
 	}
 
-	internal unsafe static void ate(std.bs* h)
+	internal unsafe static void ate(std.bs* self)
 	{
-		awn(h, *awq(h));
-		delete(*((void**)((byte*)h+4)));
+		awn(self, *awq(self));
+		delete(*((void**)((byte*)self+4)));
 	}
 
 	internal unsafe static std.ci._Node* axs(uint _Count, sbyte* hint)
@@ -594,19 +594,19 @@ internal partial class Module1
 	/// <summary>
 	/// An iterator made without a node points at none.
 	/// </summary>
-	internal unsafe static void axd(std.cw* h)
+	internal unsafe static void axd(std.cw* self)
 	{
-		*((void**)h)=null;
+		*((void**)self)=null;
 	}
 
-	internal unsafe static void axf(std.cx* h)
+	internal unsafe static void axf(std.cx* self)
 	{
-		*((void**)h)=null;
+		*((void**)self)=null;
 	}
 
-	internal unsafe static void axh(std.cy* h)
+	internal unsafe static void axh(std.cy* self)
 	{
-		*((void**)h)=null;
+		*((void**)self)=null;
 	}
 
 	// Archives: the mode is at +0x18 (bit 0 set when loading), the buffer cursor at +0x28 and its
@@ -674,23 +674,23 @@ internal partial class Module1
 
 	// Analytics teardown: the files show no member these release.
 
-	internal unsafe static void aso(CEmpowerAnalyticsUtil* h)
+	internal unsafe static void aso(CEmpowerAnalyticsUtil* self)
 	{
 	}
 
-	internal unsafe static void asp(CEmpowerAnalyticsUtil* h)
+	internal unsafe static void asp(CEmpowerAnalyticsUtil* self)
 	{
 	}
 
-	internal unsafe static void bag(CProjectAnalytics* h)
+	internal unsafe static void bag(CProjectAnalytics* self)
 	{
 	}
 
-	internal unsafe static void bko(CUserAnalytics* h)
+	internal unsafe static void bko(CUserAnalytics* self)
 	{
 	}
 
-	internal unsafe static void bfx(CSystemAnalytics* h)
+	internal unsafe static void bfx(CSystemAnalytics* self)
 	{
 	}
 
@@ -701,18 +701,18 @@ internal partial class Module1
 	/// Constructs a connection: handles at +12, +16 and +28 empty, not connected (+20), and the
 	/// service name at +36.
 	/// </summary>
-	internal unsafe static SqlConnection* cgz(SqlConnection* h, int bInit, sbyte* service)
+	internal unsafe static SqlConnection* cgz(SqlConnection* self, int bInit, sbyte* service)
 	{
-		*((int*)((byte*)h+12))=0;
-		*((int*)((byte*)h+16))=0;
-		*((int*)((byte*)h+20))=0;
-		*((int*)((byte*)h+28))=0;
-		cgp((ATL.bh*)((byte*)h+36));
+		*((int*)((byte*)self+12))=0;
+		*((int*)((byte*)self+16))=0;
+		*((int*)((byte*)self+20))=0;
+		*((int*)((byte*)self+28))=0;
+		cgp((ATL.bh*)((byte*)self+36));
 		if(service!=null)
 		{
-			cgq((ATL.bh*)((byte*)h+36), service);
+			cgq((ATL.bh*)((byte*)self+36), service);
 		}
-		return h;
+		return self;
 	}
 
 	internal unsafe static int cgy(SqlConnection* pSet, sbyte* service, sbyte* schema, sbyte* szPassword)
@@ -724,17 +724,17 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static int aqt(SqlCursor* h, sbyte* varname, sbyte* buffer, int length)
+	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, sbyte* buffer, int length)
 	{
-		return aqt(h, varname, buffer, length, null);
+		return aqt(self, varname, buffer, length, null);
 	}
 
-	internal unsafe static int aqt(SqlCursor* h, sbyte* varname, sbyte* buffer, int length, short* indicator)
+	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, sbyte* buffer, int length, short* indicator)
 	{
 		return -1;
 	}
 
-	internal unsafe static void aqw(SqlCursor* h, [MarshalAs(UnmanagedType.U1)] bool bFree)
+	internal unsafe static void aqw(SqlCursor* self, [MarshalAs(UnmanagedType.U1)] bool bFree)
 	{
 	}
 }

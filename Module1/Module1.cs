@@ -1,64 +1,64 @@
 internal partial class Module1
 {
-	internal unsafe static std._Exception_ptr* aqc(std._Exception_ptr* h, std._Exception_ptr* _Rhs)
+	internal unsafe static std._Exception_ptr* aqc(std._Exception_ptr* self, std._Exception_ptr* _Rhs)
 	{
-		__ExceptionPtrCopy((void*)h, (void*)_Rhs);
-		return h;
+		__ExceptionPtrCopy(self, _Rhs);
+		return self;
 	}
 
-	internal unsafe static void aqd(std._Iterator_base0* h, void* l)
+	internal unsafe static void aqd(std._Iterator_base0* self, void* other)
 	{
 	}
 
-	internal unsafe static void aqg(std._Iterator_base12* h, std._Container_base12* _Parent)
+	internal unsafe static void aqg(std._Iterator_base12* self, std._Container_base12* _Parent)
 	{
 		if(_Parent != null)
 		{
-			*((int*)((void*)h))=*((int*)((void*)_Parent));
+			*((int*)self)=*((int*)_Parent);
 		}
 	}
 
-	internal unsafe static std.bf* aqh(std.bf* h, std.bf* l)
+	internal unsafe static std.bf* aqh(std.bf* self, std.bf* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static int aqi(SqlConnection* h)
+	internal unsafe static int aqi(SqlConnection* self)
 	{
-		return cga((ATL.bm*)((byte*)h+36)) ? 1 : 0;
+		return cga((ATL.bm*)((byte*)self+36)) ? 1 : 0;
 	}
 
-	internal unsafe static sbyte* aqj(SqlConnection* h)
+	internal unsafe static sbyte* aqj(SqlConnection* self)
 	{
-		return chc((ATL.bm*)((byte*)h+36));
+		return chc((ATL.bm*)((byte*)self+36));
 	}
 
-	internal unsafe static void aqk(SqlConnection* h, SqlConnection* pConnect)
+	internal unsafe static void aqk(SqlConnection* self, SqlConnection* pConnect)
 	{
 		// Copies the string at offset 36 and the int at offset 20 from pConnect. The remaining
 		// fields at offsets 12, 16 and 28 are not copied.
-		cgq((ATL.bh*)((byte*)h+36), (ATL.bh*)((byte*)pConnect+36));
-		*((int*)((byte*)h+20))=*((int*)((byte*)pConnect+20));
+		cgq((ATL.bh*)((byte*)self+36), (ATL.bh*)((byte*)pConnect+36));
+		*((int*)((byte*)self+20))=*((int*)((byte*)pConnect+20));
 	}
 
-	internal unsafe static void aql(SqlConnection* h)
+	internal unsafe static void aql(SqlConnection* self)
 	{
-		*((int*)((byte*)h+20))=(int)0;
+		*((int*)((byte*)self+20))=0;
 	}
 
 	/// <summary>
 	/// Returns the handles stored at offsets 16 and 28. It copies the pointer values only and does
 	/// not affect their lifetime.
 	/// </summary>
-	internal unsafe static void aqm(SqlConnection* h, OCIError** ppError, OCISvcCtx** ppSvcCtx)
+	internal unsafe static void aqm(SqlConnection* self, OCIError** ppError, OCISvcCtx** ppSvcCtx)
 	{
-		*((int*)ppError)=*((int*)((byte*)h+16));
-		*((int*)ppSvcCtx)=*((int*)((byte*)h+28));
+		*((int*)ppError)=*((int*)((byte*)self+16));
+		*((int*)ppSvcCtx)=*((int*)((byte*)self+28));
 	}
 
-	internal unsafe static void aqn(SqlConnection* h, OCIEnv** ppEnv)
+	internal unsafe static void aqn(SqlConnection* self, OCIEnv** ppEnv)
 	{
-		*((int*)ppEnv)=*((int*)((byte*)h+12));
+		*((int*)ppEnv)=*((int*)((byte*)self+12));
 	}
 
 	internal unsafe static void aqo()
@@ -73,7 +73,7 @@ internal partial class Module1
 
 		// Allocates 44 bytes. If cgz throws, the unwind helper frees the allocation before
 		// rethrowing. A failed allocation gives pSet as null, which is still passed to cgy.
-		conn=(SqlConnection*)@new((uint)44);
+		conn=(SqlConnection*)@new(44);
 		try
 		{
 			if(conn!=null)
@@ -87,61 +87,61 @@ internal partial class Module1
 		}
 		catch
 		{
-			___CxxCallUnwindDelDtor(&azo, (void*)conn);
+			___CxxCallUnwindDelDtor(&azo, conn);
 			throw;
 		}
 		return cgy(pSet, service, schema, szPassword);
 	}
 
-	internal unsafe static void aqq(SqlConnection* h)
+	internal unsafe static void aqq(SqlConnection* self)
 	{
-		cgz(h, 0, null);
+		cgz(self, 0, null);
 	}
 
-	internal unsafe static int aqt(SqlCursor* h, sbyte* varname, ATL.bh* @var)
+	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, ATL.bh* @var)
 	{
 		// Length passed on is chb plus one, which leaves room for the terminating null.
-		return aqt(h, varname, chc((ATL.bm*)@var), chb((ATL.bm*)@var)+1);
+		return aqt(self, varname, chc((ATL.bm*)@var), chb((ATL.bm*)@var)+1);
 	}
 
-	internal unsafe static int aqt(SqlCursor* h, sbyte* varname, ATL.bh* @var, short* indicator)
+	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, ATL.bh* @var, short* indicator)
 	{
-		return aqt(h, varname, chc((ATL.bm*)@var), chb((ATL.bm*)@var)+1, indicator);
+		return aqt(self, varname, chc((ATL.bm*)@var), chb((ATL.bm*)@var)+1, indicator);
 	}
 
-	internal unsafe static int aqu(SqlCursor* h)
+	internal unsafe static int aqu(SqlCursor* self)
 	{
 		return 0;
 	}
 
-	internal unsafe static SqlCursor* aqv(SqlCursor* h, SqlCursor* l)
+	internal unsafe static SqlCursor* aqv(SqlCursor* self, SqlCursor* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static SqlCursor* aqw(SqlCursor* h, SqlCursor* l)
+	internal unsafe static SqlCursor* aqw(SqlCursor* self, SqlCursor* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void aqx(SqlCursor* h)
+	internal unsafe static void aqx(SqlCursor* self)
 	{
-		aqw(h , false);
+		aqw(self , false);
 	}
 
-	internal unsafe static IdentDate* aqz(IdentDate* h)
+	internal unsafe static IdentDate* aqz(IdentDate* self)
 	{
 		IdentDate* v;
 		IdentDate* pSet;
 
-		// Allocates 64 bytes and copies h through cgw. If cgw throws, the memory is freed before
+		// Allocates 64 bytes and copies self through cgw. If cgw throws, the memory is freed before
 		// rethrowing. It returns null if allocation failed.
-		v=(IdentDate*)@new((uint)64);
+		v=(IdentDate*)@new(64);
 		try
 		{
 			if(v!=null)
 			{
-				pSet=cgw(v, h);
+				pSet=cgw(v, self);
 			}
 			else
 			{
@@ -150,25 +150,25 @@ internal partial class Module1
 		}
 		catch
 		{
-			___CxxCallUnwindDelDtor(&azo, (void*)v);
+			___CxxCallUnwindDelDtor(&azo, v);
 			throw;
 		}
 		return pSet;
 	}
 
-	internal unsafe static uint ara(IdentDate* h)
+	internal unsafe static uint ara(IdentDate* self)
 	{
-		return (uint)*((int*)((byte*)h+4));
+		return (uint)*((int*)((byte*)self+4));
 	}
 
 	/// <summary>
 	/// Returns 1 only when the ints at offset 4 match and cgt reports a nonzero result for the
 	/// OraDate fields at offset 8.
 	/// </summary>
-	internal unsafe static int ard(IdentDate* h, IdentDate* l)
+	internal unsafe static int ard(IdentDate* self, IdentDate* other)
 	{
 		int v;
-		if(*((int*)((byte*)h+4))==*((int*)((byte*)l+4)) && cgt((OraDate*)((byte*)h+8), (OraDate*)((byte*)l+8))!=0)
+		if(*((int*)((byte*)self+4))==*((int*)((byte*)other+4)) && cgt((OraDate*)((byte*)self+8), (OraDate*)((byte*)other+8))!=0)
 		{
 			v=1;
 		}
@@ -184,10 +184,10 @@ internal partial class Module1
 	/// OraDate. It returns 0 only when the offset-4 ints match and azl is false for the dates. Any
 	/// difference in the int forces 1.
 	/// </summary>
-	internal unsafe static int are(IdentDate* h, IdentDate* l)
+	internal unsafe static int are(IdentDate* self, IdentDate* other)
 	{
 		int v;
-		if(*((int*)((byte*)h+4))==*((int*)((byte*)l+4)) && !azl((ATL.COleDateTime*)((byte*)h+52), (ATL.COleDateTime*)((byte*)l+52)))
+		if(*((int*)((byte*)self+4))==*((int*)((byte*)other+4)) && !azl((ATL.COleDateTime*)((byte*)self+52), (ATL.COleDateTime*)((byte*)other+52)))
 		{
 			v=0;
 		}
@@ -202,142 +202,142 @@ internal partial class Module1
 	/// arf, arg, arh and ari compare only the COleDateTime at offset 52 and ignore the int at
 	/// offset 4. A status other than 0 goes through the rules in azf and aze.
 	/// </summary>
-	internal unsafe static int arf(IdentDate* h, IdentDate* l)
+	internal unsafe static int arf(IdentDate* self, IdentDate* other)
 	{
-		return azi((ATL.COleDateTime*)((byte*)h+52), (ATL.COleDateTime*)((byte*)l+52)) ? 1 : 0;
+		return azi((ATL.COleDateTime*)((byte*)self+52), (ATL.COleDateTime*)((byte*)other+52)) ? 1 : 0;
 	}
 
-	internal unsafe static int arg(IdentDate* h, IdentDate* l)
+	internal unsafe static int arg(IdentDate* self, IdentDate* other)
 	{
-		return azg((ATL.COleDateTime*)((byte*)h+52), (ATL.COleDateTime*)((byte*)l+52)) ? 1 : 0;
+		return azg((ATL.COleDateTime*)((byte*)self+52), (ATL.COleDateTime*)((byte*)other+52)) ? 1 : 0;
 	}
 
-	internal unsafe static int arh(IdentDate* h, IdentDate* l)
+	internal unsafe static int arh(IdentDate* self, IdentDate* other)
 	{
-		return azf((ATL.COleDateTime*)((byte*)h+52), (ATL.COleDateTime*)((byte*)l+52)) ? 1 : 0;
+		return azf((ATL.COleDateTime*)((byte*)self+52), (ATL.COleDateTime*)((byte*)other+52)) ? 1 : 0;
 	}
 
-	internal unsafe static int ari(IdentDate* h, IdentDate* l)
+	internal unsafe static int ari(IdentDate* self, IdentDate* other)
 	{
-		return aze((ATL.COleDateTime*)((byte*)h+52), (ATL.COleDateTime*)((byte*)l+52)) ? 1 : 0;
+		return aze((ATL.COleDateTime*)((byte*)self+52), (ATL.COleDateTime*)((byte*)other+52)) ? 1 : 0;
 	}
 
-	internal unsafe static void arn(bi* h)
+	internal unsafe static void arn(bi* self)
 	{
-		cgs((MObArray*)h);
+		cgs((MObArray*)self);
 	}
 
-	internal unsafe static IdentDates* arp(IdentDates* h, IdentDates* l)
+	internal unsafe static IdentDates* arp(IdentDates* self, IdentDates* other)
 	{
-		axm((bi*)h, (bi*)l);
-		return h;
+		axm((bi*)self, (bi*)other);
+		return self;
 	}
 
-	internal unsafe static Password* art(Password* h)
+	internal unsafe static Password* art(Password* self)
 	{
-		cgp((ATL.bh*)h);
-		return h;
+		cgp((ATL.bh*)self);
+		return self;
 	}
 
-	internal unsafe static void aru(Password* h)
+	internal unsafe static void aru(Password* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static Password* arv(Password* h, sbyte* lpsz)
+	internal unsafe static Password* arv(Password* self, sbyte* lpsz)
 	{
-		cgq((ATL.bh*)h, lpsz);
-		return h;
+		cgq((ATL.bh*)self, lpsz);
+		return self;
 	}
 
-	internal unsafe static Password* art(Password* h, Password* l)
+	internal unsafe static Password* art(Password* self, Password* other)
 	{
-		cgp((ATL.bh*)h, (ATL.bh*)l);
-		return h;
+		cgp((ATL.bh*)self, (ATL.bh*)other);
+		return self;
 	}
 
-	internal unsafe static Password* arv(Password* h, Password* l)
+	internal unsafe static Password* arv(Password* self, Password* other)
 	{
-		cgq((ATL.bh*)h, (ATL.bh*)l);
-		return h;
+		cgq((ATL.bh*)self, (ATL.bh*)other);
+		return self;
 	}
 
-	internal unsafe static void arw(CProjectAnalyticsRow* h)
+	internal unsafe static void arw(CProjectAnalyticsRow* self)
 	{
-		MStringArray* pAccounts=(MStringArray*)((byte*)h+16);
+		MStringArray* pAccounts=(MStringArray*)((byte*)self+16);
 		cgo((CStringArray*)pAccounts);
 	}
 
 	/// <summary>
-	/// Copies the four scalar fields, then the string array at offset 16, and returns h for
+	/// Copies the four scalar fields, then the string array at offset 16, and returns self for
 	/// chaining.
 	/// </summary>
-	internal unsafe static CProjectAnalyticsRow* arx(CProjectAnalyticsRow* h, CProjectAnalyticsRow* l)
+	internal unsafe static CProjectAnalyticsRow* arx(CProjectAnalyticsRow* self, CProjectAnalyticsRow* other)
 	{
-		*((int*)h)=*((int*)l);
-		*((int*)((byte*)h+4))=*((int*)((byte*)l+4));
-		*((int*)((byte*)h+8))=*((int*)((byte*)l+8));
-		*((float*)((byte*)h+12))=*((float*)((byte*)l+12));
-		cgn((MStringArray*)((byte*)h+16), (MStringArray*)((byte*)l+16));
-		return h;
+		*((int*)self)=*((int*)other);
+		*((int*)((byte*)self+4))=*((int*)((byte*)other+4));
+		*((int*)((byte*)self+8))=*((int*)((byte*)other+8));
+		*((float*)((byte*)self+12))=*((float*)((byte*)other+12));
+		cgn((MStringArray*)((byte*)self+16), (MStringArray*)((byte*)other+16));
+		return self;
 	}
 
-	internal unsafe static void asa(std.bj* h)
+	internal unsafe static void asa(std.bj* self)
 	{
-		ata((std.bq*)h);
+		ata((std.bq*)self);
 	}
 
-	internal unsafe static void asb(CUserAnalyticsRow* h)
+	internal unsafe static void asb(CUserAnalyticsRow* self)
 	{
-		MStringArray* pAccounts=(MStringArray*)((byte*)h+16);
+		MStringArray* pAccounts=(MStringArray*)((byte*)self+16);
 		cgo((CStringArray*)pAccounts);
 	}
 
-	internal unsafe static CUserAnalyticsRow* asc(CUserAnalyticsRow* h, CUserAnalyticsRow* l)
+	internal unsafe static CUserAnalyticsRow* asc(CUserAnalyticsRow* self, CUserAnalyticsRow* other)
 	{
-		*((int*)h)=*((int*)l);
-		*((int*)((byte*)h+4))=*((int*)((byte*)l+4));
-		*((int*)((byte*)h+8))=*((int*)((byte*)l+8));
-		*((float*)((byte*)h+12))=*((float*)((byte*)l+12));
-		cgn((MStringArray*)((byte*)h+16), (MStringArray*)((byte*)l+16));
-		return h;
+		*((int*)self)=*((int*)other);
+		*((int*)((byte*)self+4))=*((int*)((byte*)other+4));
+		*((int*)((byte*)self+8))=*((int*)((byte*)other+8));
+		*((float*)((byte*)self+12))=*((float*)((byte*)other+12));
+		cgn((MStringArray*)((byte*)self+16), (MStringArray*)((byte*)other+16));
+		return self;
 	}
 
-	internal unsafe static void asf(std.bk* h)
+	internal unsafe static void asf(std.bk* self)
 	{
-		atc((std.br*)h);
+		atc((std.br*)self);
 	}
 
 	/// <summary>
 	/// This row type has an extra string at offset 16, so its array sits at offset 20 instead.
 	/// </summary>
-	internal unsafe static CSystemAnalyticsRow* ash(CSystemAnalyticsRow* h, CSystemAnalyticsRow* l)
+	internal unsafe static CSystemAnalyticsRow* ash(CSystemAnalyticsRow* self, CSystemAnalyticsRow* other)
 	{
-		*((int*)h)=*((int*)l);
-		*((int*)((byte*)h+4))=*((int*)((byte*)l+4));
-		*((int*)((byte*)h+8))=*((int*)((byte*)l+8));
-		*((float*)((byte*)h+12))=*((float*)((byte*)l+12));
-		cgq((ATL.bh*)((byte*)h+16), (ATL.bh*)((byte*)l+16));
-		cgn((MStringArray*)((byte*)h+20), (MStringArray*)((byte*)l+20));
-		return h;
+		*((int*)self)=*((int*)other);
+		*((int*)((byte*)self+4))=*((int*)((byte*)other+4));
+		*((int*)((byte*)self+8))=*((int*)((byte*)other+8));
+		*((float*)((byte*)self+12))=*((float*)((byte*)other+12));
+		cgq((ATL.bh*)((byte*)self+16), (ATL.bh*)((byte*)other+16));
+		cgn((MStringArray*)((byte*)self+20), (MStringArray*)((byte*)other+20));
+		return self;
 	}
 
-	internal unsafe static void ask(std.bl* h)
+	internal unsafe static void ask(std.bl* self)
 	{
-		ate((std.bs*)h);
+		ate((std.bs*)self);
 	}
 
 	/// <summary>
 	/// Runs aso first, tears down the three analytics members in the order project, user, system,
 	/// and finishes with asp.
 	/// </summary>
-	internal unsafe static void asn(CEmpowerAnalyticsUtil* h)
+	internal unsafe static void asn(CEmpowerAnalyticsUtil* self)
 	{
-		aso(h);
-		bag((CProjectAnalytics*)((byte*)h+8));
-		bko((CUserAnalytics*)((byte*)h+36));
-		bfx((CSystemAnalytics*)((byte*)h+64));
-		asp(h);
+		aso(self);
+		bag((CProjectAnalytics*)((byte*)self+8));
+		bko((CUserAnalytics*)((byte*)self+36));
+		bfx((CSystemAnalytics*)((byte*)self+64));
+		asp(self);
 	}
 
 	/// <summary>
@@ -345,152 +345,152 @@ internal partial class Module1
 	/// Any index outside 0 to count-1 throws through AfxThrowInvalidArgException, and the null
 	/// return after it is never reached.
 	/// </summary>
-	internal unsafe static IdentDate** ass(bi* h, int nIndex)
+	internal unsafe static IdentDate** ass(bi* self, int nIndex)
 	{
-		if(nIndex>=0 && nIndex<*((int*)((byte*)h+8)))
+		if(nIndex>=0 && nIndex<*((int*)((byte*)self+8)))
 		{
-			return *((IdentDate***)((byte*)h+4))+nIndex;
+			return *((IdentDate***)((byte*)self+4))+nIndex;
 		}
 		AfxThrowInvalidArgException();
 		return null;
 	}
 
-	internal unsafe static IdentDate* asu(bi* h, int nIndex)
+	internal unsafe static IdentDate* asu(bi* self, int nIndex)
 	{
-		return (IdentDate*)cgi((MObArray*)h, nIndex);
+		return (IdentDate*)cgi((MObArray*)self, nIndex);
 	}
 
-	internal unsafe static void asv(bi* h, int nIndex, IdentDate* newElement)
+	internal unsafe static void asv(bi* self, int nIndex, IdentDate* newElement)
 	{
-		cgh((CObArray*)h, nIndex, (CObject*)newElement);
+		cgh((CObArray*)self, nIndex, (CObject*)newElement);
 	}
 
 	/// <summary>
 	/// Appends at index count, so cgh grows the array. It returns the new element's index.
 	/// </summary>
-	internal unsafe static int asw(bi* h, IdentDate* newElement)
+	internal unsafe static int asw(bi* self, IdentDate* newElement)
 	{
 		int v;
-		v=*((int*)((byte*)h+8));
-		cgh((CObArray*)h, v, (CObject*)newElement);
+		v=*((int*)((byte*)self+8));
+		cgh((CObArray*)self, v, (CObject*)newElement);
 		return v;
 	}
 
-	internal unsafe static void asx(bi* h, int nIndex, IdentDate* newElement, int nCount)
+	internal unsafe static void asx(bi* self, int nIndex, IdentDate* newElement, int nCount)
 	{
-		cgg((CObArray*)h, nIndex, (CObject*)newElement, nCount);
+		cgg((CObArray*)self, nIndex, (CObject*)newElement, nCount);
 	}
 
-	internal unsafe static void asx(bi* h, int nStartIndex, bi* pNewArray)
+	internal unsafe static void asx(bi* self, int nStartIndex, bi* pNewArray)
 	{
-		cgg((CObArray*)h, nStartIndex, (CObArray*)pNewArray);
+		cgg((CObArray*)self, nStartIndex, (CObArray*)pNewArray);
 	}
 
-	internal unsafe static IdentDate** cjp(bi* h, int nIndex)
+	internal unsafe static IdentDate** cjp(bi* self, int nIndex)
 	{
-		if(nIndex>=0 && nIndex<*((int*)((byte*)h+8)))
+		if(nIndex>=0 && nIndex<*((int*)((byte*)self+8)))
 		{
-			return *((IdentDate***)((byte*)h+4))+nIndex;
+			return *((IdentDate***)((byte*)self+4))+nIndex;
 		}
 		AfxThrowInvalidArgException();
 		return null;
 	}
 
 	/// <summary>
-	/// Deleting destructor: bit 0 of l decides whether the memory is freed after cgs runs. The
+	/// Deleting destructor: bit 0 of flags decides whether the memory is freed after cgs runs. The
 	/// pointer is returned either way.
 	/// </summary>
-	internal unsafe static void* atf(bi* h, uint l)
+	internal unsafe static void* atf(bi* self, uint flags)
 	{
-		cgs((MObArray*)h);
-		if((l&1)!=0)
+		cgs((MObArray*)self);
+		if((flags&1)!=0)
 		{
-			delete((void*)h);
+			delete(self);
 		}
-		return (void*)h;
+		return self;
 	}
 
-	internal unsafe static void atj(std.bw* h)
+	internal unsafe static void atj(std.bw* self)
 	{
-		delete(*((void**)((byte*)h+4)));
+		delete(*((void**)((byte*)self+4)));
 	}
 
-	internal unsafe static std.bt* atk(std.bt* h)
+	internal unsafe static std.bt* atk(std.bt* self)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void atn(std.cb* h)
+	internal unsafe static void atn(std.cb* self)
 	{
-		delete(*((void**)((byte*)h+4)));
+		delete(*((void**)((byte*)self+4)));
 	}
 
-	internal unsafe static std.bx* ato(std.bx* h)
+	internal unsafe static std.bx* ato(std.bx* self)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void atr(std.cf* h)
+	internal unsafe static void atr(std.cf* self)
 	{
-		delete(*((void**)((byte*)h+4)));
+		delete(*((void**)((byte*)self+4)));
 	}
 
-	internal unsafe static std.cc* ats(std.cc* h)
+	internal unsafe static std.cc* ats(std.cc* self)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static std.cg* atu(std.bq* h, std.cg* l)
+	internal unsafe static std.cg* atu(std.bq* self, std.cg* result)
 	{
-		*((int*)l)=*((int*)((byte*)h+4));
-		return l;
+		*((int*)result)=*((int*)((byte*)self+4));
+		return result;
 	}
 
-	internal unsafe static std.bt* atk(std.bt* h, std.bt* l)
+	internal unsafe static std.bt* atk(std.bt* self, std.bt* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void atx(std.ch* h, std.ci._Node* _Ptr, uint __unnamed001)
+	internal unsafe static void atx(std.ch* self, std.ci._Node* _Ptr, uint __unnamed001)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
-	internal unsafe static std.cj* atz(std.br* h, std.cj* l)
+	internal unsafe static std.cj* atz(std.br* self, std.cj* result)
 	{
-		*((int*)l)=*((int*)((byte*)h+4));
-		return l;
+		*((int*)result)=*((int*)((byte*)self+4));
+		return result;
 	}
 
-	internal unsafe static std.bx* ato(std.bx* h, std.bx* l)
+	internal unsafe static std.bx* ato(std.bx* self, std.bx* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void auc(std.ck* h, std.cl._Node* _Ptr, uint __unnamed001)
+	internal unsafe static void auc(std.ck* self, std.cl._Node* _Ptr, uint __unnamed001)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
-	internal unsafe static std.cm* aue(std.bs* h, std.cm* l)
+	internal unsafe static std.cm* aue(std.bs* self, std.cm* result)
 	{
-		*((int*)l)=*((int*)((byte*)h+4));
-		return l;
+		*((int*)result)=*((int*)((byte*)self+4));
+		return result;
 	}
 
-	internal unsafe static std.cc* ats(std.cc* h, std.cc* l)
+	internal unsafe static std.cc* ats(std.cc* self, std.cc* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void auh(std.cn* h, std.co._Node* _Ptr, uint __unnamed001)
+	internal unsafe static void auh(std.cn* self, std.co._Node* _Ptr, uint __unnamed001)
 	{
-		delete((void*)_Ptr);
+		delete(_Ptr);
 	}
 
-	internal unsafe static std.ci._Node** auj(std.bq* h)
+	internal unsafe static std.ci._Node** auj(std.bq* self)
 	{
-		return *((std.ci._Node***)((byte*)h+4));
+		return *((std.ci._Node***)((byte*)self+4));
 	}
 
 	internal unsafe static sbyte* auk(std.ci._Node* _Pnode)
@@ -518,21 +518,21 @@ internal partial class Module1
 		return (std.ci._Node**)((byte*)_Pnode+8);
 	}
 
-	internal unsafe static std.ci* aup(std.ci* h, std.aj* _Parg, std.bt* _Al)
+	internal unsafe static std.ci* aup(std.ci* self, std.aj* _Parg, std.bt* _Al)
 	{
 		std.aj _Arg;
 		_Arg=*_Parg;
-		return h;
+		return self;
 	}
 
-	internal unsafe static std.ci._Node* auq(std.ch* h, uint _Count)
+	internal unsafe static std.ci._Node* auq(std.ch* self, uint _Count)
 	{
-		return axs(_Count, (sbyte*)null);
+		return axs(_Count, null);
 	}
 
-	internal unsafe static std.cl._Node** aus(std.br* h)
+	internal unsafe static std.cl._Node** aus(std.br* self)
 	{
-		return *((std.cl._Node***)((byte*)h+4));
+		return *((std.cl._Node***)((byte*)self+4));
 	}
 
 	internal unsafe static sbyte* aut(std.cl._Node* _Pnode)
@@ -560,21 +560,21 @@ internal partial class Module1
 		return (std.cl._Node**)((byte*)_Pnode+8);
 	}
 
-	internal unsafe static std.cl* auy(std.cl* h, std.aj* _Parg, std.bx* _Al)
+	internal unsafe static std.cl* auy(std.cl* self, std.aj* _Parg, std.bx* _Al)
 	{
 		std.aj _Arg;
 		_Arg=*_Parg;
-		return h;
+		return self;
 	}
 
-	internal unsafe static std.cl._Node* auz(std.ck* h, uint _Count)
+	internal unsafe static std.cl._Node* auz(std.ck* self, uint _Count)
 	{
-		return axw(_Count, (sbyte*)null);
+		return axw(_Count, null);
 	}
 
-	internal unsafe static std.co._Node** avb(std.bs* h)
+	internal unsafe static std.co._Node** avb(std.bs* self)
 	{
-		return *((std.co._Node***)((byte*)h+4));
+		return *((std.co._Node***)((byte*)self+4));
 	}
 
 	internal unsafe static sbyte* avc(std.co._Node* _Pnode)
@@ -602,70 +602,70 @@ internal partial class Module1
 		return (std.co._Node**)((byte*)_Pnode+8);
 	}
 
-	internal unsafe static std.co* avh(std.co* h, std.aj* _Parg, std.cc* _Al)
+	internal unsafe static std.co* avh(std.co* self, std.aj* _Parg, std.cc* _Al)
 	{
 		std.aj _Arg;
 		_Arg=*_Parg;
-		return h;
+		return self;
 	}
 
-	internal unsafe static std.co._Node* avi(std.cn* h, uint _Count)
+	internal unsafe static std.co._Node* avi(std.cn* self, uint _Count)
 	{
-		return aya(_Count, (sbyte*)null);
+		return aya(_Count, null);
 	}
 
-	internal unsafe static std.cg* avj(std.cg* h, std.ci._Node* _Pnode, std.bw* _Plist)
+	internal unsafe static std.cg* avj(std.cg* self, std.ci._Node* _Pnode, std.bw* _Plist)
 	{
-		*((std.ci._Node**)h)=_Pnode;
-		return h;
-	}
-
-	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool avl(std.af* h, std.af* _Right)
-	{
-		return *((int*)h)==*((int*)_Right) ? true : false;
+		*((std.ci._Node**)self)=_Pnode;
+		return self;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool avm(std.af* h, std.af* _Right)
+	internal unsafe static bool avl(std.af* self, std.af* _Right)
 	{
-		return *((int*)h)==*((int*)_Right) ? false : true;
-	}
-
-	internal unsafe static std.cj* avn(std.cj* h, std.cl._Node* _Pnode, std.cb* _Plist)
-	{
-		*((std.cl._Node**)h)=_Pnode;
-		return h;
+		return *((int*)self)==*((int*)_Right) ? true : false;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool avp(std.ag* h, std.ag* _Right)
+	internal unsafe static bool avm(std.af* self, std.af* _Right)
 	{
-		return *((int*)h)==*((int*)_Right) ? true : false;
+		return *((int*)self)==*((int*)_Right) ? false : true;
+	}
+
+	internal unsafe static std.cj* avn(std.cj* self, std.cl._Node* _Pnode, std.cb* _Plist)
+	{
+		*((std.cl._Node**)self)=_Pnode;
+		return self;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool avq(std.ag* h, std.ag* _Right)
+	internal unsafe static bool avp(std.ag* self, std.ag* _Right)
 	{
-		return *((int*)h)==*((int*)_Right) ? false : true;
-	}
-
-	internal unsafe static std.cm* avr(std.cm* h, std.co._Node* _Pnode, std.cf* _Plist)
-	{
-		*((std.co._Node**)h)=_Pnode;
-		return h;
+		return *((int*)self)==*((int*)_Right) ? true : false;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool avt(std.ah* h, std.ah* _Right)
+	internal unsafe static bool avq(std.ag* self, std.ag* _Right)
 	{
-		return *((int*)h)==*((int*)_Right) ? true : false;
+		return *((int*)self)==*((int*)_Right) ? false : true;
+	}
+
+	internal unsafe static std.cm* avr(std.cm* self, std.co._Node* _Pnode, std.cf* _Plist)
+	{
+		*((std.co._Node**)self)=_Pnode;
+		return self;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool avu(std.ah* h, std.ah* _Right)
+	internal unsafe static bool avt(std.ah* self, std.ah* _Right)
 	{
-		return *((int*)h)==*((int*)_Right) ? false : true;
+		return *((int*)self)==*((int*)_Right) ? true : false;
+	}
+
+	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+	internal unsafe static bool avu(std.ah* self, std.ah* _Right)
+	{
+		return *((int*)self)==*((int*)_Right) ? false : true;
 	}
 
 	/// <summary>
@@ -674,35 +674,35 @@ internal partial class Module1
 	/// iteratively to the child at offset 0. Each node's string at offset 12 is released before the
 	/// node itself is deleted.
 	/// </summary>
-	internal unsafe static void avv(std.bq* h, std.ci._Node* _Rootnode)
+	internal unsafe static void avv(std.bq* self, std.ci._Node* _Rootnode)
 	{
 		std.ci._Node* _Pnode;
 		_Pnode=_Rootnode;
 		if(*((sbyte*)((byte*)_Rootnode+21))==0)
 		{
 			std.bt* alloc;
-			alloc=(std.bt*)((byte*)h+13);
+			alloc=(std.bt*)((byte*)self+13);
 			do
 			{
-				avv(h , *((std.ci._Node**)((byte*)_Pnode+8)));
+				avv(self , *((std.ci._Node**)((byte*)_Pnode+8)));
 				// The next node is read before the current one is deleted. Reading it afterwards
 				// would touch freed memory.
 				_Pnode=*((std.ci._Node**)_Pnode);
 				axq(alloc, (std.cq*)((byte*)_Rootnode+12));
-				delete((void*)_Rootnode);
+				delete(_Rootnode);
 				_Rootnode=_Pnode;
 			} while(*((sbyte*)((byte*)_Pnode+21))==0);
 		}
 	}
 
-	internal unsafe static std.ci._Node** avx(std.bq* h)
+	internal unsafe static std.ci._Node** avx(std.bq* self)
 	{
-		return (std.ci._Node**)(*((byte**)((byte*)h+4))+8);
+		return (std.ci._Node**)(*((byte**)((byte*)self+4))+8);
 	}
 
-	internal unsafe static std.ci._Node** avy(std.bq* h)
+	internal unsafe static std.ci._Node** avy(std.bq* self)
 	{
-		return (std.ci._Node**)(*((byte**)((byte*)h+4))+4);
+		return (std.ci._Node**)(*((byte**)((byte*)self+4))+4);
 	}
 
 	internal unsafe static std.cq* awa(std.ci._Node* _Pnode)
@@ -710,41 +710,41 @@ internal partial class Module1
 		return (std.cq*)((byte*)_Pnode+12);
 	}
 
-	internal unsafe static std.cr* awd(std.cr* h, std.aj _Parg)
+	internal unsafe static std.cr* awd(std.cr* self, std.aj _Parg)
 	{
-		return h;
+		return self;
 	}
 
 	/// <summary>
 	/// Same teardown as avv, for nodes whose string is released through axu.
 	/// </summary>
-	internal unsafe static void awe(std.br* h, std.cl._Node* _Rootnode)
+	internal unsafe static void awe(std.br* self, std.cl._Node* _Rootnode)
 	{
 		std.cl._Node* _Pnode;
 		_Pnode=_Rootnode;
 		if(*((sbyte*)((byte*)_Rootnode+21))==0)
 		{
 			std.bx* alloc;
-			alloc=(std.bx*)((byte*)h+13);
+			alloc=(std.bx*)((byte*)self+13);
 			do
 			{
-				awe(h , *((std.cl._Node**)((byte*)_Pnode+8)));
+				awe(self , *((std.cl._Node**)((byte*)_Pnode+8)));
 				_Pnode=*((std.cl._Node**)_Pnode);
 				axu(alloc, (std.cs*)((byte*)_Rootnode+12));
-				delete((void*)_Rootnode);
+				delete(_Rootnode);
 				_Rootnode=_Pnode;
 			} while(*((sbyte*)((byte*)_Pnode+21))==0);
 		}
 	}
 
-	internal unsafe static std.cl._Node** awg(std.br* h)
+	internal unsafe static std.cl._Node** awg(std.br* self)
 	{
-		return (std.cl._Node**)(*((byte**)((byte*)h+4))+8);
+		return (std.cl._Node**)(*((byte**)((byte*)self+4))+8);
 	}
 
-	internal unsafe static std.cl._Node** awh(std.br* h)
+	internal unsafe static std.cl._Node** awh(std.br* self)
 	{
-		return (std.cl._Node**)(*((byte**)((byte*)h+4))+4);
+		return (std.cl._Node**)(*((byte**)((byte*)self+4))+4);
 	}
 
 	internal unsafe static std.cs* awj(std.cl._Node* _Pnode)
@@ -752,41 +752,41 @@ internal partial class Module1
 		return (std.cs*)((byte*)_Pnode+12);
 	}
 
-	internal unsafe static std.ct* awm(std.ct* h, std.aj _Parg)
+	internal unsafe static std.ct* awm(std.ct* self, std.aj _Parg)
 	{
-		return h;
+		return self;
 	}
 
 	/// <summary>
 	/// Same teardown as avv, for nodes whose string is released through axy.
 	/// </summary>
-	internal unsafe static void awn(std.bs* h, std.co._Node* _Rootnode)
+	internal unsafe static void awn(std.bs* self, std.co._Node* _Rootnode)
 	{
 		std.co._Node* _Pnode;
 		_Pnode=_Rootnode;
 		if(*((sbyte*)((byte*)_Rootnode+21))==0)
 		{
 			std.cc* alloc;
-			alloc=(std.cc*)((byte*)h+13);
+			alloc=(std.cc*)((byte*)self+13);
 			do
 			{
-				awn(h , *((std.co._Node**)((byte*)_Pnode+8)));
+				awn(self , *((std.co._Node**)((byte*)_Pnode+8)));
 				_Pnode=*((std.co._Node**)_Pnode);
 				axy(alloc, (std.cu*)((byte*)_Rootnode+12));
-				delete((void*)_Rootnode);
+				delete(_Rootnode);
 				_Rootnode=_Pnode;
 			} while(*((sbyte*)((byte*)_Pnode+21))==0);
 		}
 	}
 
-	internal unsafe static std.co._Node** awp(std.bs* h)
+	internal unsafe static std.co._Node** awp(std.bs* self)
 	{
-		return (std.co._Node**)(*((byte**)((byte*)h+4))+8);
+		return (std.co._Node**)(*((byte**)((byte*)self+4))+8);
 	}
 
-	internal unsafe static std.co._Node** awq(std.bs* h)
+	internal unsafe static std.co._Node** awq(std.bs* self)
 	{
-		return (std.co._Node**)(*((byte**)((byte*)h+4))+4);
+		return (std.co._Node**)(*((byte**)((byte*)self+4))+4);
 	}
 
 	internal unsafe static std.cu* aws(std.co._Node* _Pnode)
@@ -794,167 +794,167 @@ internal partial class Module1
 		return (std.cu*)((byte*)_Pnode+12);
 	}
 
-	internal unsafe static std.cv* awv(std.cv* h, std.aj _Parg)
+	internal unsafe static std.cv* awv(std.cv* self, std.aj _Parg)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static std.af* aww(std.af* h, std.ci._Node* _Pnode, std.bw* _Plist)
+	internal unsafe static std.af* aww(std.af* self, std.ci._Node* _Pnode, std.bw* _Plist)
 	{
-		*((std.ci._Node**)h)=_Pnode;
-		return h;
+		*((std.ci._Node**)self)=_Pnode;
+		return self;
 	}
 
-	internal unsafe static std.af* avk(std.af* h)
+	internal unsafe static std.af* avk(std.af* self)
 	{
-		axd((std.cw*)h);
-		return h;
+		axd((std.cw*)self);
+		return self;
 	}
 
-	internal unsafe static std.ci._Node* awx(std.cw* h)
+	internal unsafe static std.ci._Node* awx(std.cw* self)
 	{
-		return *((std.ci._Node**)h);
+		return *((std.ci._Node**)self);
 	}
 
-	internal unsafe static std.ag* awy(std.ag* h, std.cl._Node* _Pnode, std.cb* _Plist)
+	internal unsafe static std.ag* awy(std.ag* self, std.cl._Node* _Pnode, std.cb* _Plist)
 	{
-		*((std.cl._Node**)h)=_Pnode;
-		return h;
+		*((std.cl._Node**)self)=_Pnode;
+		return self;
 	}
 
-	internal unsafe static std.ag* avo(std.ag* h)
+	internal unsafe static std.ag* avo(std.ag* self)
 	{
-		axf((std.cx*)h);
-		return h;
+		axf((std.cx*)self);
+		return self;
 	}
 
-	internal unsafe static std.cl._Node* awz(std.cx* h)
+	internal unsafe static std.cl._Node* awz(std.cx* self)
 	{
-		return *((std.cl._Node**)h);
+		return *((std.cl._Node**)self);
 	}
 
-	internal unsafe static std.ah* axa(std.ah* h, std.co._Node* _Pnode, std.cf* _Plist)
+	internal unsafe static std.ah* axa(std.ah* self, std.co._Node* _Pnode, std.cf* _Plist)
 	{
-		*((std.co._Node**)h)=_Pnode;
-		return h;
+		*((std.co._Node**)self)=_Pnode;
+		return self;
 	}
 
-	internal unsafe static std.ah* avs(std.ah* h)
+	internal unsafe static std.ah* avs(std.ah* self)
 	{
-		axh((std.cy*)h);
-		return h;
+		axh((std.cy*)self);
+		return self;
 	}
 
-	internal unsafe static std.co._Node* axb(std.cy* h)
+	internal unsafe static std.co._Node* axb(std.cy* self)
 	{
-		return *((std.co._Node**)h);
+		return *((std.co._Node**)self);
 	}
 
-	internal unsafe static std.cw* axc(std.cw* h, std.ci._Node* _Pnode, std.bw* _Plist)
+	internal unsafe static std.cw* axc(std.cw* self, std.ci._Node* _Pnode, std.bw* _Plist)
 	{
-		*((std.ci._Node**)h)=_Pnode;
-		return h;
+		*((std.ci._Node**)self)=_Pnode;
+		return self;
 	}
 
-	internal unsafe static std.cx* axe(std.cx* h, std.cl._Node* _Pnode, std.cb* _Plist)
+	internal unsafe static std.cx* axe(std.cx* self, std.cl._Node* _Pnode, std.cb* _Plist)
 	{
-		*((std.cl._Node**)h)=_Pnode;
-		return h;
+		*((std.cl._Node**)self)=_Pnode;
+		return self;
 	}
 
-	internal unsafe static std.cy* axg(std.cy* h, std.co._Node* _Pnode, std.cf* _Plist)
+	internal unsafe static std.cy* axg(std.cy* self, std.co._Node* _Pnode, std.cf* _Plist)
 	{
-		*((std.co._Node**)h)=_Pnode;
-		return h;
+		*((std.co._Node**)self)=_Pnode;
+		return self;
 	}
 
 	/// <summary>
-	/// Drains donor into h: it keeps taking donor's element 0 until donor's count reaches zero.
-	/// This loop ends only if cgi shrinks donor on each call. The value at h+8 is read through a
-	/// pointer each time, so every append lands at h's current end.
+	/// Drains donor into self: it keeps taking donor's element 0 until donor's count reaches zero.
+	/// This loop ends only if cgi shrinks donor on each call. The value at self+8 is read through a
+	/// pointer each time, so every append lands at self's current end.
 	/// </summary>
-	internal unsafe static void axi(bi* h, bi* donor)
+	internal unsafe static void axi(bi* self, bi* donor)
 	{
 		IdentDate* v;
 		if(*((int*)((byte*)donor+8))>0)
 		{
 			int* count;
-			count=(int*)((byte*)h+8);
+			count=(int*)((byte*)self+8);
 			do
 			{
 				v=(IdentDate*)cgi((MObArray*)donor, 0);
-				cgh((CObArray*)h, *count, (CObject*)v);
+				cgh((CObArray*)self, *count, (CObject*)v);
 			} while(*((int*)((byte*)donor+8))>0);
 		}
 	}
 
 	/// <summary>
-	/// Returns h's element count from before the append, which is the index of the first appended
+	/// Returns self's element count from before the append, which is the index of the first appended
 	/// element.
 	/// </summary>
-	internal unsafe static int axj(bi* h, bi* src)
+	internal unsafe static int axj(bi* self, bi* src)
 	{
 		int v;
-		v=*((int*)((byte*)h+8));
-		axn(h, src, false);
+		v=*((int*)((byte*)self+8));
+		axn(self, src, false);
 		return v;
 	}
 
 	/// <summary>
-	/// When the int at offset 20 is nonzero, cge empties h; otherwise cgd removes every element,
+	/// When the int at offset 20 is nonzero, cge empties self; otherwise cgd removes every element,
 	/// with -1 meaning all of them. Self-assignment is skipped so src is not cleared before it is
 	/// copied.
 	/// </summary>
-	internal unsafe static void axk(bi* h, bi* src)
+	internal unsafe static void axk(bi* self, bi* src)
 	{
-		if(h!=src)
+		if(self!=src)
 		{
-			if(*((int*)((byte*)h+20))!=0)
+			if(*((int*)((byte*)self+20))!=0)
 			{
-				cge((MObArray*)h);
+				cge((MObArray*)self);
 			}
 			else
 			{
-				cgd((CObArray*)h, 0, -1);
+				cgd((CObArray*)self, 0, -1);
 			}
-			axn(h, src, false);
+			axn(self, src, false);
 		}
 	}
 
 	/// <summary>
-	/// Passes true to axn and then zeroes the int at offset 20. After this, a later clear of h goes
+	/// Passes true to axn and then zeroes the int at offset 20. After this, a later clear of self goes
 	/// through cgd rather than cge.
 	/// </summary>
-	internal unsafe static void axl(bi* h, bi* src)
+	internal unsafe static void axl(bi* self, bi* src)
 	{
-		if(h!=src)
+		if(self!=src)
 		{
-			cgd((CObArray*)h, 0, -1);
-			axn(h, src, true);
-			*((int*)((byte*)h+20))=(int)0;
+			cgd((CObArray*)self, 0, -1);
+			axn(self, src, true);
+			*((int*)((byte*)self+20))=0;
 		}
 	}
 
 	/// <summary>
-	/// Assignment operator with the same clear-then-copy order as axk. It returns h so calls can be
+	/// Assignment operator with the same clear-then-copy order as axk. It returns self so calls can be
 	/// chained.
 	/// </summary>
-	internal unsafe static bi* axm(bi* h, bi* rhs)
+	internal unsafe static bi* axm(bi* self, bi* rhs)
 	{
-		if(h==rhs)
+		if(self==rhs)
 		{
-			return h;
+			return self;
 		}
-		if(*((int*)((byte*)h+20))!=0)
+		if(*((int*)((byte*)self+20))!=0)
 		{
-			cge((MObArray*)h);
+			cge((MObArray*)self);
 		}
 		else
 		{
-			cgd((CObArray*)h, 0, -1);
+			cgd((CObArray*)self, 0, -1);
 		}
-		axn(h, rhs, false);
-		return h;
+		axn(self, rhs, false);
+		return self;
 	}
 
 	internal unsafe static void axo(sbyte* _Left, sbyte* _Right)
@@ -975,9 +975,9 @@ internal partial class Module1
 		cgr((ATL.bh*)_Pdest);
 	}
 
-	internal unsafe static std.ch* axr(std.ch* h, std.bt* l)
+	internal unsafe static std.ch* axr(std.ch* self, std.bt* other)
 	{
-		return h;
+		return self;
 	}
 
 	internal unsafe static std.cs* axt(std.cs* _Val)
@@ -990,9 +990,9 @@ internal partial class Module1
 		cgr((ATL.bh*)_Pdest);
 	}
 
-	internal unsafe static std.ck* axv(std.ck* h, std.bx* l)
+	internal unsafe static std.ck* axv(std.ck* self, std.bx* other)
 	{
-		return h;
+		return self;
 	}
 
 	internal unsafe static std.cu* axx(std.cu* _Val)
@@ -1005,22 +1005,22 @@ internal partial class Module1
 		cgr((ATL.bh*)_Pdest);
 	}
 
-	internal unsafe static std.cn* axz(std.cn* h, std.cc* l)
+	internal unsafe static std.cn* axz(std.cn* self, std.cc* other)
 	{
-		return h;
+		return self;
 	}
 
-	internal unsafe static void ayb(std.bt* h, std.cq* _Ptr)
-	{
-		cgr((ATL.bh*)_Ptr);
-	}
-
-	internal unsafe static void ayc(std.bx* h, std.cs* _Ptr)
+	internal unsafe static void ayb(std.bt* self, std.cq* _Ptr)
 	{
 		cgr((ATL.bh*)_Ptr);
 	}
 
-	internal unsafe static void ayd(std.cc* h, std.cu* _Ptr)
+	internal unsafe static void ayc(std.bx* self, std.cs* _Ptr)
+	{
+		cgr((ATL.bh*)_Ptr);
+	}
+
+	internal unsafe static void ayd(std.cc* self, std.cu* _Ptr)
 	{
 		cgr((ATL.bh*)_Ptr);
 	}
@@ -1046,146 +1046,146 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Bit 0 of l decides whether h is deleted after its string is released.
+	/// Bit 0 of flags decides whether self is deleted after its string is released.
 	/// </summary>
-	internal unsafe static void* ayi(std.cq* h, uint l)
+	internal unsafe static void* ayi(std.cq* self, uint flags)
 	{
-		cgr((ATL.bh*)h);
-		if((l&1)!=0)
+		cgr((ATL.bh*)self);
+		if((flags&1)!=0)
 		{
-			delete((void*)h);
+			delete(self);
 		}
-		return (void*)h;
+		return self;
 	}
 
-	internal unsafe static void* ayj(std.cs* h, uint l)
+	internal unsafe static void* ayj(std.cs* self, uint flags)
 	{
-		cgr((ATL.bh*)h);
-		if((l&1)!=0)
+		cgr((ATL.bh*)self);
+		if((flags&1)!=0)
 		{
-			delete((void*)h);
+			delete(self);
 		}
-		return (void*)h;
+		return self;
 	}
 
-	internal unsafe static void* ayk(std.cu* h, uint l)
+	internal unsafe static void* ayk(std.cu* self, uint flags)
 	{
-		cgr((ATL.bh*)h);
-		if((l&1)!=0)
+		cgr((ATL.bh*)self);
+		if((flags&1)!=0)
 		{
-			delete((void*)h);
+			delete(self);
 		}
-		return (void*)h;
+		return self;
 	}
 
-	internal unsafe static void ayl(std.cq* h)
+	internal unsafe static void ayl(std.cq* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static void aym(std.cs* h)
+	internal unsafe static void aym(std.cs* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static void ayn(std.cu* h)
+	internal unsafe static void ayn(std.cu* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static void ayo(std.cz* h)
+	internal unsafe static void ayo(std.cz* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static void ayp(std.da* h)
+	internal unsafe static void ayp(std.da* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static void ayq(std.db* h)
+	internal unsafe static void ayq(std.db* self)
 	{
-		cgr((ATL.bh*)h);
+		cgr((ATL.bh*)self);
 	}
 
-	internal unsafe static void ayr(CObArray* h)
+	internal unsafe static void ayr(CObArray* self)
 	{
-		cgd(h, 0, -1);
+		cgd(self, 0, -1);
 	}
 
-	internal unsafe static int ays(CObArray* h)
+	internal unsafe static int ays(CObArray* self)
 	{
-		return *((int*)((byte*)h+8));
+		return *((int*)((byte*)self+8));
 	}
 
-	internal unsafe static CObject** ayt(CObArray* h, int nIndex)
+	internal unsafe static CObject** ayt(CObArray* self, int nIndex)
 	{
-		if(nIndex>=0 && nIndex<*((int*)((byte*)h+8)))
+		if(nIndex>=0 && nIndex<*((int*)((byte*)self+8)))
 		{
-			return *((CObject***)((byte*)h+4))+nIndex;
+			return *((CObject***)((byte*)self+4))+nIndex;
 		}
 		AfxThrowInvalidArgException();
 		return null;
 	}
 
-	internal unsafe static int ayu(CObArray* h, CObject* newElement)
+	internal unsafe static int ayu(CObArray* self, CObject* newElement)
 	{
 		int v;
-		v=*((int*)((byte*)h+8));
-		cgh(h, v, newElement);
+		v=*((int*)((byte*)self+8));
+		cgh(self, v, newElement);
 		return v;
 	}
 
-	internal unsafe static CObject** ayw(CObArray* h, int nIndex)
+	internal unsafe static CObject** ayw(CObArray* self, int nIndex)
 	{
-		if(nIndex>=0 && nIndex<*((int*)((byte*)h+8)))
+		if(nIndex>=0 && nIndex<*((int*)((byte*)self+8)))
 		{
-			return *((CObject***)((byte*)h+4))+nIndex;
+			return *((CObject***)((byte*)self+4))+nIndex;
 		}
 		AfxThrowInvalidArgException();
 		return null;
 	}
 
-	internal unsafe static void ayz(CObject* h)
+	internal unsafe static void ayz(CObject* self)
 	{
 	}
 
-	internal unsafe static void aza(CObject* h, CDumpContext* dc)
+	internal unsafe static void aza(CObject* self, CDumpContext* dc)
 	{
 	}
 
-	internal unsafe static void azc(MStringArray* h)
+	internal unsafe static void azc(MStringArray* self)
 	{
-		cgo((CStringArray*)h);
+		cgo((CStringArray*)self);
 	}
 
 	/// <summary>
 	/// Stores selfDelete at offset 20. axk and axm check this value to decide whether clearing goes
 	/// through cge or cgd.
 	/// </summary>
-	internal unsafe static void azd(MObArray* h, int selfDelete)
+	internal unsafe static void azd(MObArray* self, int selfDelete)
 	{
-		*((int*)((byte*)h+20))=selfDelete;
+		*((int*)((byte*)self+20))=selfDelete;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool aze(ATL.COleDateTime* h, ATL.COleDateTime* date)
+	internal unsafe static bool aze(ATL.COleDateTime* self, ATL.COleDateTime* date)
 	{
 		int v;
 		// Greater-or-equal: true when azf says greater, or when both statuses match and are either
 		// status 0 within tolerance or status 2.
-		if(azf(h, date))
+		if(azf(self, date))
 		{
 			return true;
 		}
-		v=*((int*)((byte*)h+8));
+		v=*((int*)((byte*)self+8));
 		if(v==*((int*)((byte*)date+8)))
 		{
 			if(v==0)
 			{
 				// Treats status-0 values as equal when they lie strictly within
 				// 5.787037037037037E-06 of each other. That is the same tolerance azh uses.
-				if(*((double*)h)+5.787037037037037E-06>*((double*)date) && *((double*)h)-5.787037037037037E-06<*((double*)date))
+				if(*((double*)self)+5.787037037037037E-06>*((double*)date) && *((double*)self)-5.787037037037037E-06<*((double*)date))
 				{
 					return true;
 				}
@@ -1199,17 +1199,17 @@ internal partial class Module1
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool azf(ATL.COleDateTime* h, ATL.COleDateTime* date)
+	internal unsafe static bool azf(ATL.COleDateTime* self, ATL.COleDateTime* date)
 	{
 		// Only orders two values when both have status 0. If either has any other status, the
 		// result is false, so "greater" and "not greater" can both be false for the same pair.
-		if(*((int*)((byte*)h+8))==0 && 0==*((int*)((byte*)date+8)))
+		if(*((int*)((byte*)self+8))==0 && 0==*((int*)((byte*)date+8)))
 		{
 			double v;
 			double dTimeLeft;
 			double val;
 			double temp;
-			val=*((double*)h);
+			val=*((double*)self);
 			// Applies the same linear mapping as azh to each side before comparing. Comparing the
 			// raw doubles would misorder times of day on days before the zero serial.
 			if(val>-5.787037037037037E-06)
@@ -1237,21 +1237,21 @@ internal partial class Module1
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool azg(ATL.COleDateTime* h, ATL.COleDateTime* date)
+	internal unsafe static bool azg(ATL.COleDateTime* self, ATL.COleDateTime* date)
 	{
 		int v;
 		// Less-or-equal counterpart of aze, built on azi rather than azf, with the same tolerance
 		// and the same status-2 rule.
-		if(azi(h, date))
+		if(azi(self, date))
 		{
 			return true;
 		}
-		v=*((int*)((byte*)h+8));
+		v=*((int*)((byte*)self+8));
 		if(v==*((int*)((byte*)date+8)))
 		{
 			if(v==0)
 			{
-				if(*((double*)h)+5.787037037037037E-06>*((double*)date) && *((double*)h)-5.787037037037037E-06<*((double*)date))
+				if(*((double*)self)+5.787037037037037E-06>*((double*)date) && *((double*)self)-5.787037037037037E-06<*((double*)date))
 				{
 					return true;
 				}
