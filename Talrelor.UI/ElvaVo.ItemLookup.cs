@@ -13,7 +13,7 @@ namespace Talrelor.UI
         /// </summary>
         public ElvaVoItem GetElvaVoItem(object item)
         {
-            return GetElvaVoItem(this, item, null as TreeViewItem);
+            return GetElvaVoItem(this, item, null);
         }
 
         private ElvaVoItem GetElvaVoItem(Visual visual, object item, TreeViewItem currentTreeViewItem)
@@ -38,15 +38,14 @@ namespace Talrelor.UI
                     {
                         // A ElvaVoItem matches when the TreeViewItem found above it in the
                         // visual tree is bound to the item.
-                        if (currentTreeViewItem != null && (currentTreeViewItem).DataContext == item)
+                        if (currentTreeViewItem != null && currentTreeViewItem.DataContext == item)
                         {
-                            result = (ElvaVoItem)visual2 as ElvaVoItem;
+                            result = (ElvaVoItem)visual2;
                         }
                     }
                     else if (visual2 is TreeViewItem)
                     {
-                        TreeViewItem treeViewItem = (TreeViewItem)visual2;
-                        currentTreeViewItem = treeViewItem;
+                        currentTreeViewItem = (TreeViewItem)visual2;
                     }
 
                     if (result != null)

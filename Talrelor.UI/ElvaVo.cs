@@ -906,16 +906,15 @@ namespace Talrelor.UI
 
             foreach (object item in items)
             {
-                ElvaVoItem thisElvaVoItem1 = GetElvaVoItem(item);
-                Rect rect1 = thisElvaVoItem1.BoundingRectangle;
-                if (rect1.Contains(point))
+                ElvaVoItem thisElvaVoItem = GetElvaVoItem(item);
+                Rect rect = thisElvaVoItem.BoundingRectangle;
+                if (rect.Contains(point))
                 {
                     node = item;
                     break;
                 }
 
-                ElvaVoItem elvaVoItem2 = GetElvaVoItem(item);
-                node = GetNodeAt(point, elvaVoItem2.Items);
+                node = GetNodeAt(point, thisElvaVoItem.Items);
                 if (node != null)
                     break;
             }

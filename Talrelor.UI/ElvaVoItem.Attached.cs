@@ -24,7 +24,7 @@ namespace Talrelor.UI
         /// <summary>
         /// This passes the same image indices as the property metadata defaults.
         /// </summary>
-        public ElvaVoItem () : this ((ElvaVo) null, "", 0, 1) { }
+        public ElvaVoItem () : this (null, "", 0, 1) { }
         public ElvaVoItem (ElvaVo treeView, string label, int unexpandedImageIndex, int expandedImageIndex)
         {
           Loaded += new RoutedEventHandler (ElvaVoItem_Loaded);
@@ -319,7 +319,7 @@ namespace Talrelor.UI
           get {
             // The stored parent takes precedence over the logical parent. It may be the host's
             // data item or the tree rather than an element.
-            if ((object)parent != null)
+            if (parent != null)
             {
               return parent;
             }

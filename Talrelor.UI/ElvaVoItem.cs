@@ -19,7 +19,7 @@ namespace Talrelor.UI
                 "IsAccessible",
                 typeof(bool),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((bool)true, IsAccessibleChanged));
+                new FrameworkPropertyMetadata(true, IsAccessibleChanged));
 
         /// <summary>
         /// Gets or sets a value indicating the accessibilty state (this is not the same as IsEnabled).
@@ -40,11 +40,11 @@ namespace Talrelor.UI
         /// <param name="args">Dependency property changed event arg.</param>
         private static void IsAccessibleChanged (DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
-          bool behaviors = (bool)args.NewValue;
+          bool isAccessible = (bool)args.NewValue;
           ElvaVoItem box = sender as ElvaVoItem;
 
           if (box != null)
-            box.IsAccessible = behaviors;
+            box.IsAccessible = isAccessible;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Talrelor.UI
                 "ExpandedImageIndex",
                 typeof(int),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((int)1, ExpandedImageIndexPropertyChanged));
+                new FrameworkPropertyMetadata(1, ExpandedImageIndexPropertyChanged));
         /// <summary>
         /// Gets or sets a value indicating the expanded image source.
         /// </summary>
@@ -99,7 +99,7 @@ namespace Talrelor.UI
                 "Text",
                 typeof(string),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((string)"",
+                new FrameworkPropertyMetadata("",
                     FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnTextChanged));
         /// <summary>
         /// Gets or sets a value indicating the label text.
@@ -138,7 +138,7 @@ namespace Talrelor.UI
                 "UnexpandedImageIndex",
                 typeof(int),
                 typeof(ElvaVoItem),
-                new FrameworkPropertyMetadata((int)0, UnexpandedImageIndexPropertyChanged));
+                new FrameworkPropertyMetadata(0, UnexpandedImageIndexPropertyChanged));
         /// <summary>
         /// Gets or sets a value indicating the unexpanded image source.
         /// </summary>
@@ -397,7 +397,7 @@ namespace Talrelor.UI
         /// </summary>
         private void SetTreeView ()
         {
-          DependencyObject obj = (DependencyObject)this;
+          DependencyObject obj = this;
           bool setTreeViewItem = true;
           bool setParent = true;
           // The first plain TreeViewItem ancestor becomes the host whose Expanded and Collapsed
@@ -433,8 +433,7 @@ namespace Talrelor.UI
               if (setParent)
               {
                 setParent = false;
-                TreeViewItem parentTreeViewItem = (TreeViewItem)obj;
-                this.parent = parentTreeViewItem.DataContext;
+                this.parent = ((TreeViewItem)obj).DataContext;
               }
             }
           }

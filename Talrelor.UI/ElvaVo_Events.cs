@@ -290,8 +290,8 @@ namespace Talrelor.UI
             ElvaVoItem parentNode = GetElvaVoItem(parent);      
             foreach (object childNode in parentNode.Items)
             {
-                ElvaVoItem chileElvaVoItem = GetElvaVoItem(childNode);
-                CompareLabels(chileElvaVoItem.Text, label, ref index);
+                ElvaVoItem childElvaVoItem = GetElvaVoItem(childNode);
+                CompareLabels(childElvaVoItem.Text, label, ref index);
 
                 // For copies, a sibling named "Copy (index+1) of label" moves the counter past
                 // that name. For example, existing "Copy (1) of Item" with index 0 makes index 1,
@@ -299,7 +299,7 @@ namespace Talrelor.UI
                 if (newItem == false && index >= 0)
                 {
                     string text = "Copy (" + (index + 1) + ") of " + label;
-                    if (text == chileElvaVoItem.Text)
+                    if (text == childElvaVoItem.Text)
                         index = index + 1;
                 }
 
@@ -373,10 +373,10 @@ namespace Talrelor.UI
 
                     foreach (object siblingNode in parentNodes)
                     {
-                        ElvaVoItem sibilingElvaVoItem = GetElvaVoItem(siblingNode);
+                        ElvaVoItem siblingElvaVoItem = GetElvaVoItem(siblingNode);
                         // Compares by reference, so the node is never counted as its own
                         // duplicate.
-                        if (siblingNode != node && sibilingElvaVoItem.Text == thisElvaVoItem.Text)
+                        if (siblingNode != node && siblingElvaVoItem.Text == thisElvaVoItem.Text)
                         {
                             thisElvaVoItem.Text = thisElvaVoItem.OriginalText; // Revert back to original text
                             Console.Beep();
@@ -518,18 +518,17 @@ namespace Talrelor.UI
                     // duplicateFound is passed to handlers but does not block the drop.
                     if (this.OkToDropNodes(out duplicateFound) == true)
                     {
-                        NodeDragDropArgs nodeDargDropEventArgs = new NodeDragDropArgs(e, this.copiedNodes, this.dropNode);
+                        NodeDragDropArgs nodeDragDropEventArgs = new NodeDragDropArgs(e, this.copiedNodes, this.dropNode);
 
                         if (NodeDragDrop != null)
-                            NodeDragDrop(this, nodeDargDropEventArgs);
+                            NodeDragDrop(this, nodeDragDropEventArgs);
 
-                        if (nodeDargDropEventArgs.Cancel == false)
+                        if (nodeDragDropEventArgs.Cancel == false)
                         {
                             // Setup a unique Guid
-                            System.Guid id = new System.Guid();
                             // One Guid is shared by every NodeMoving raised for this drop, so
                             // handlers can group the moves of one gesture.
-                            id = System.Guid.NewGuid();
+                            System.Guid id = System.Guid.NewGuid();
 
                             foreach (object copiedNode in this.copiedNodes)
                             {
@@ -537,17 +536,17 @@ namespace Talrelor.UI
                                 string proposedText = thisElvaVoItem.Text;
                                 if (this.allowDuplicate == false)
                                 {
-                                    ElvaVoItem destinationParentTreeViewItem = GetElvaVoItem(nodeDargDropEventArgs.DestinationParentNode);
+                                    ElvaVoItem destinationParentTreeViewItem = GetElvaVoItem(nodeDragDropEventArgs.DestinationParentNode);
                                     // A rename is proposed only when the destination already holds
                                     // this node. Otherwise the original text is kept.
                                     if (destinationParentTreeViewItem.Items.Contains(copiedNode))
                                     {
-                                        proposedText = this.GenerateUniqueLabel(nodeDargDropEventArgs.DestinationParentNode, thisElvaVoItem.Text, false);
+                                        proposedText = this.GenerateUniqueLabel(nodeDragDropEventArgs.DestinationParentNode, thisElvaVoItem.Text, false);
                                     }
                                 }
 
-                                NodeMovingArgs nodeMovingEventArgs = new NodeMovingArgs(nodeDargDropEventArgs.DragEventArgs, copiedNode,
-                                    nodeDargDropEventArgs.DestinationParentNode, duplicateFound, id, proposedText, true);
+                                NodeMovingArgs nodeMovingEventArgs = new NodeMovingArgs(nodeDragDropEventArgs.DragEventArgs, copiedNode,
+                                    nodeDragDropEventArgs.DestinationParentNode, duplicateFound, id, proposedText, true);
                                 OnNodeMoving(nodeMovingEventArgs);
                             }
                         }
@@ -729,8 +728,8 @@ namespace Talrelor.UI
                         // A copy is a new item built from the source's text and image indexes.
                         // Children and other properties are not copied.
                         ElvaVoItem newElvaVoItem = new ElvaVoItem(this, thisElvaVoItem.Text, 
-                            Convert.ToInt32(thisElvaVoItem.UnexpandedImageIndex), 
-                            Convert.ToInt32(thisElvaVoItem.ExpandedImageIndex));
+                            thisElvaVoItem.UnexpandedImageIndex, 
+                            thisElvaVoItem.ExpandedImageIndex);
                         if (this.allowDuplicate == false && e.DestinationParentNode == sourceParentElvaVoItem)
                         {
                             newElvaVoItem.ToolTip = e.ProposedName;
@@ -865,8 +864,7 @@ namespace Talrelor.UI
                 }
 
                 // Setup a unique Guid
-                System.Guid id = new System.Guid();
-                id = System.Guid.NewGuid(); 
+                System.Guid id = System.Guid.NewGuid();
 
                 foreach (object sourceNode in this.copiedNodes)
                 {
