@@ -178,11 +178,11 @@ internal partial class Module1 {
     }
 
     internal unsafe static void bxd(FieldDefs* self, int nIndex, FieldDef* newElement, int nCount) {
-        ccl((me*)self, nIndex, newElement, nCount);
+        ccl((FieldDefArray*)self, nIndex, newElement, nCount);
     }
 
     internal unsafe static void bxe(FieldDefs* self) {
-        ccn((me*)self);
+        ccn((FieldDefArray*)self);
     }
 
     /// <summary>
@@ -190,7 +190,7 @@ internal partial class Module1 {
     /// decides whether the object itself is freed.
     /// </summary>
     internal unsafe static void* bxf(FieldDefs* self, uint flags) {
-        ccn((me*)self);
+        ccn((FieldDefArray*)self);
         if ((flags & 1) != 0) {
             delete(self);
         }
@@ -205,7 +205,7 @@ internal partial class Module1 {
         return (!ciw(self, rhs));
     }
 
-    internal unsafe static void bxj(mf* self) {
+    internal unsafe static void bxj(FieldDefPtrArray* self) {
         cgs((MObArray*)self);
     }
 
@@ -214,7 +214,7 @@ internal partial class Module1 {
     }
 
     internal unsafe static FieldDefPtrs* bxm(FieldDefPtrs* self, FieldDefPtrs* other) {
-        cct((mf*)self, (mf*)other);
+        cct((FieldDefPtrArray*)self, (FieldDefPtrArray*)other);
         return self;
     }
 
@@ -226,7 +226,7 @@ internal partial class Module1 {
         return self;
     }
 
-    internal unsafe static void bxw(mc* self, int nIndex, SortParam* newElement, int nCount) {
+    internal unsafe static void bxw(SortParamArray* self, int nIndex, SortParam* newElement, int nCount) {
         cgg((CObArray*)self, nIndex, (CObject*)newElement, nCount);
     }
 
@@ -234,7 +234,7 @@ internal partial class Module1 {
     /// Checked element access: elements are 4-byte pointers, and any index outside 0..count-1
     /// raises an invalid-argument exception.
     /// </summary>
-    internal unsafe static FieldDef** bxz(mf* self, int nIndex) {
+    internal unsafe static FieldDef** bxz(FieldDefPtrArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return ((FieldDef**)(*((byte**)((byte*)self + 4)) + (nIndex * 4)));
         }
@@ -242,11 +242,11 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static FieldDef* byb(mf* self, int nIndex) {
+    internal unsafe static FieldDef* byb(FieldDefPtrArray* self, int nIndex) {
         return ((FieldDef*)(cgi((MObArray*)self, nIndex)));
     }
 
-    internal unsafe static void byc(mf* self, int nIndex, FieldDef* newElement) {
+    internal unsafe static void byc(FieldDefPtrArray* self, int nIndex, FieldDef* newElement) {
         cgh((CObArray*)self, nIndex, (CObject*)newElement);
     }
 
@@ -254,24 +254,24 @@ internal partial class Module1 {
     /// Appends by writing at index count through cgh and returns that index, which is the count
     /// before the append.
     /// </summary>
-    internal unsafe static int byd(mf* self, FieldDef* newElement) {
+    internal unsafe static int byd(FieldDefPtrArray* self, FieldDef* newElement) {
         int count = *((int*)((byte*)self + 8));
         cgh((CObArray*)self, count, (CObject*)newElement);
         return count;
     }
 
-    internal unsafe static void bye(mf* self, int nIndex, FieldDef* newElement, int nCount) {
+    internal unsafe static void bye(FieldDefPtrArray* self, int nIndex, FieldDef* newElement, int nCount) {
         cgg((CObArray*)self, nIndex, (CObject*)newElement, nCount);
     }
 
     /// <summary>
     /// Inserts every element of pNewArray starting at nStartIndex.
     /// </summary>
-    internal unsafe static void bye(mf* self, int nStartIndex, mf* pNewArray) {
+    internal unsafe static void bye(FieldDefPtrArray* self, int nStartIndex, FieldDefPtrArray* pNewArray) {
         cgg((CObArray*)self, nStartIndex, (CObArray*)pNewArray);
     }
 
-    internal unsafe static FieldDef** ckb(mf* self, int nIndex) {
+    internal unsafe static FieldDef** ckb(FieldDefPtrArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return ((FieldDef**)(*((byte**)((byte*)self + 4)) + (nIndex * 4)));
         }
@@ -279,7 +279,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static void* byg(mf* self, uint flags) {
+    internal unsafe static void* byg(FieldDefPtrArray* self, uint flags) {
         cgs((MObArray*)self);
         if ((flags & 1) != 0) {
             delete(self);
@@ -290,25 +290,25 @@ internal partial class Module1 {
     /// <summary>
     /// Returns the element count, stored at offset 8.
     /// </summary>
-    internal unsafe static int byn(lz* self) {
+    internal unsafe static int byn(DoubleArray* self) {
         return *((int*)((byte*)self + 8));
     }
 
-    internal unsafe static int byo(lz* self) {
+    internal unsafe static int byo(DoubleArray* self) {
         return *((int*)((byte*)self + 8));
     }
 
     /// <summary>
     /// Returns 1 for empty and 0 otherwise.
     /// </summary>
-    internal unsafe static int byp(lz* self) {
+    internal unsafe static int byp(DoubleArray* self) {
         return (*((int*)((byte*)self + 8)) == 0) ? 1 : 0;
     }
 
     /// <summary>
     /// Returns the last valid index, or -1 when the array is empty.
     /// </summary>
-    internal unsafe static int byq(lz* self) {
+    internal unsafe static int byq(DoubleArray* self) {
         return (*((int*)((byte*)self + 8)) - 1);
     }
 
@@ -317,7 +317,7 @@ internal partial class Module1 {
     /// match. With count 0 the old buffer is freed, the data pointer becomes null and capacity
     /// becomes 0.
     /// </summary>
-    internal unsafe static void bys(lz* self) {
+    internal unsafe static void bys(DoubleArray* self) {
         int count = *((int*)((byte*)self + 8));
         if (count != *((int*)((byte*)self + 12))) {
             double* newData = null;
@@ -347,7 +347,7 @@ internal partial class Module1 {
     /// <summary>
     /// Sets the size to zero through byr; the -1 argument is passed on unchanged.
     /// </summary>
-    internal unsafe static void byt(lz* self) {
+    internal unsafe static void byt(DoubleArray* self) {
         byr(self, 0, -1);
     }
 
@@ -355,7 +355,7 @@ internal partial class Module1 {
     /// Checked element access: any index below 0 or at or beyond the count raises an
     /// invalid-argument exception.
     /// </summary>
-    internal unsafe static double* byu(lz* self, int nIndex) {
+    internal unsafe static double* byu(DoubleArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((double**)((byte*)self + 4)) + nIndex;
         }
@@ -363,7 +363,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static double* ckc(lz* self, int nIndex) {
+    internal unsafe static double* ckc(DoubleArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((double**)((byte*)self + 4)) + nIndex;
         }
@@ -371,7 +371,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static double* byw(lz* self, int nIndex) {
+    internal unsafe static double* byw(DoubleArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((double**)((byte*)self + 4)) + nIndex;
         }
@@ -379,7 +379,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static double* ckd(lz* self, int nIndex) {
+    internal unsafe static double* ckd(DoubleArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((double**)((byte*)self + 4)) + nIndex;
         }
@@ -390,18 +390,18 @@ internal partial class Module1 {
     /// <summary>
     /// Returns the raw buffer with no check; it can be null when the array is empty.
     /// </summary>
-    internal unsafe static double* byx(lz* self) {
+    internal unsafe static double* byx(DoubleArray* self) {
         return *((double**)((byte*)self + 4));
     }
 
-    internal unsafe static double* cke(lz* self) {
+    internal unsafe static double* cke(DoubleArray* self) {
         return *((double**)((byte*)self + 4));
     }
 
     /// <summary>
     /// Appends one element at index count and returns that index.
     /// </summary>
-    internal unsafe static int byz(lz* self, double* newElement) {
+    internal unsafe static int byz(DoubleArray* self, double* newElement) {
         int count = *((int*)((byte*)self + 8));
         byy(self, count, newElement);
         return count;
@@ -412,7 +412,7 @@ internal partial class Module1 {
     /// element. Appending an array to itself is rejected, because the resize below would change
     /// that same array's count and buffer partway through the copy.
     /// </summary>
-    internal unsafe static int bza(lz* self, lz* src) {
+    internal unsafe static int bza(DoubleArray* self, DoubleArray* src) {
         if (self == src) {
             AfxThrowInvalidArgException();
         }
@@ -442,7 +442,7 @@ internal partial class Module1 {
     /// <summary>
     /// Replaces the contents with a copy of src. Copying onto itself does nothing.
     /// </summary>
-    internal unsafe static void bzb(lz* self, lz* src) {
+    internal unsafe static void bzb(DoubleArray* self, DoubleArray* src) {
         if (self != src) {
             byr(self, *((int*)((byte*)src + 8)), -1);
             int remaining = *((int*)((byte*)src + 8));
@@ -462,7 +462,7 @@ internal partial class Module1 {
         }
     }
 
-    internal unsafe static double* bzc(lz* self, int nIndex) {
+    internal unsafe static double* bzc(DoubleArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((double**)((byte*)self + 4)) + nIndex;
         }
@@ -470,7 +470,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static double* ckf(lz* self, int nIndex) {
+    internal unsafe static double* ckf(DoubleArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((double**)((byte*)self + 4)) + nIndex;
         }
@@ -483,7 +483,7 @@ internal partial class Module1 {
     /// int overflow of nIndex + nCount. For example, with size 7, nIndex 2 and nCount 3, the 2
     /// elements at 5..6 move to 2..3 and the size becomes 4.
     /// </summary>
-    internal unsafe static void bze(lz* self, int nIndex, int nCount) {
+    internal unsafe static void bze(DoubleArray* self, int nIndex, int nCount) {
         int end = nIndex + nCount;
         if ((nIndex >= 0) && (nCount >= 0)) {
             int size = *((int*)((byte*)self + 8));
@@ -510,7 +510,7 @@ internal partial class Module1 {
     /// is set, the count is read and the array is resized to it first, so cdb always sees a buffer
     /// that matches the count.
     /// </summary>
-    internal unsafe static void bzg(lz* self, CArchive* archive) {
+    internal unsafe static void bzg(DoubleArray* self, CArchive* archive) {
         if (((*((int*)((byte*)archive + 0x18))) & 1) == 0) {
             cij(archive, (uint)(*((int*)((byte*)self + 8))));
         }
@@ -521,26 +521,26 @@ internal partial class Module1 {
         cdb(archive, *((double**)((byte*)self + 4)), *((int*)((byte*)self + 8)));
     }
 
-    internal unsafe static int bzi(ma* self) {
+    internal unsafe static int bzi(UIntArray* self) {
         return *((int*)((byte*)self + 8));
     }
 
-    internal unsafe static int bzj(ma* self) {
+    internal unsafe static int bzj(UIntArray* self) {
         return *((int*)((byte*)self + 8));
     }
 
-    internal unsafe static int bzk(ma* self) {
+    internal unsafe static int bzk(UIntArray* self) {
         return (*((int*)((byte*)self + 8)) == 0) ? 1 : 0;
     }
 
-    internal unsafe static int bzl(ma* self) {
+    internal unsafe static int bzl(UIntArray* self) {
         return (*((int*)((byte*)self + 8)) - 1);
     }
 
     /// <summary>
     /// Same shrink-to-fit as bys, using 4-byte elements (count &lt;&lt; 2).
     /// </summary>
-    internal unsafe static void bzn(ma* self) {
+    internal unsafe static void bzn(UIntArray* self) {
         int count = *((int*)((byte*)self + 8));
         if (count != *((int*)((byte*)self + 12))) {
             uint* newData = null;
@@ -564,11 +564,11 @@ internal partial class Module1 {
         }
     }
 
-    internal unsafe static void bzo(ma* self) {
+    internal unsafe static void bzo(UIntArray* self) {
         bzm(self, 0, -1);
     }
 
-    internal unsafe static uint* bzp(ma* self, int nIndex) {
+    internal unsafe static uint* bzp(UIntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((uint**)((byte*)self + 4)) + nIndex;
         }
@@ -576,7 +576,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static uint* ckg(ma* self, int nIndex) {
+    internal unsafe static uint* ckg(UIntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((uint**)((byte*)self + 4)) + nIndex;
         }
@@ -584,7 +584,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static uint* bzr(ma* self, int nIndex) {
+    internal unsafe static uint* bzr(UIntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((uint**)((byte*)self + 4)) + nIndex;
         }
@@ -592,7 +592,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static uint* ckh(ma* self, int nIndex) {
+    internal unsafe static uint* ckh(UIntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((uint**)((byte*)self + 4)) + nIndex;
         }
@@ -600,15 +600,15 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static uint* bzs(ma* self) {
+    internal unsafe static uint* bzs(UIntArray* self) {
         return *((uint**)((byte*)self + 4));
     }
 
-    internal unsafe static uint* cki(ma* self) {
+    internal unsafe static uint* cki(UIntArray* self) {
         return *((uint**)((byte*)self + 4));
     }
 
-    internal unsafe static int bzu(ma* self, uint* newElement) {
+    internal unsafe static int bzu(UIntArray* self, uint* newElement) {
         int count = *((int*)((byte*)self + 8));
         bzt(self, count, newElement);
         return count;
@@ -617,7 +617,7 @@ internal partial class Module1 {
     /// <summary>
     /// Appends src to self and returns the old size; appending an array to itself is rejected.
     /// </summary>
-    internal unsafe static int bzv(ma* self, ma* src) {
+    internal unsafe static int bzv(UIntArray* self, UIntArray* src) {
         if (self == src) {
             AfxThrowInvalidArgException();
         }
@@ -643,7 +643,7 @@ internal partial class Module1 {
     /// <summary>
     /// Copy-assigns from src; self-assignment does nothing.
     /// </summary>
-    internal unsafe static void bzw(ma* self, ma* src) {
+    internal unsafe static void bzw(UIntArray* self, UIntArray* src) {
         if (self != src) {
             bzm(self, *((int*)((byte*)src + 8)), -1);
             int remaining = *((int*)((byte*)src + 8));
@@ -663,7 +663,7 @@ internal partial class Module1 {
         }
     }
 
-    internal unsafe static uint* bzx(ma* self, int nIndex) {
+    internal unsafe static uint* bzx(UIntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((uint**)((byte*)self + 4)) + nIndex;
         }
@@ -671,7 +671,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static uint* ckj(ma* self, int nIndex) {
+    internal unsafe static uint* ckj(UIntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((uint**)((byte*)self + 4)) + nIndex;
         }
@@ -683,7 +683,7 @@ internal partial class Module1 {
     /// Same removal rules as bze with 4-byte elements. For example, size 5, nIndex 0 and nCount 2
     /// move 3 elements (12 bytes) and leave a size of 3.
     /// </summary>
-    internal unsafe static void bzz(ma* self, int nIndex, int nCount) {
+    internal unsafe static void bzz(UIntArray* self, int nIndex, int nCount) {
         int end = nIndex + nCount;
         if ((nIndex >= 0) && (nCount >= 0)) {
             int size = *((int*)((byte*)self + 8));
@@ -704,7 +704,7 @@ internal partial class Module1 {
     /// <summary>
     /// Same serialization order as bzg: the count is read or written first, then the elements.
     /// </summary>
-    internal unsafe static void cab(ma* self, CArchive* archive) {
+    internal unsafe static void cab(UIntArray* self, CArchive* archive) {
         if (((*((int*)((byte*)archive + 0x18))) & 1) == 0) {
             cij(archive, (uint)(*((int*)((byte*)self + 8))));
         }
@@ -715,26 +715,26 @@ internal partial class Module1 {
         cdd(archive, *((uint**)((byte*)self + 4)), *((int*)((byte*)self + 8)));
     }
 
-    internal unsafe static int cad(mb* self) {
+    internal unsafe static int cad(IntArray* self) {
         return *((int*)((byte*)self + 8));
     }
 
-    internal unsafe static int cae(mb* self) {
+    internal unsafe static int cae(IntArray* self) {
         return *((int*)((byte*)self + 8));
     }
 
-    internal unsafe static int caf(mb* self) {
+    internal unsafe static int caf(IntArray* self) {
         return (*((int*)((byte*)self + 8)) == 0) ? 1 : 0;
     }
 
-    internal unsafe static int cag(mb* self) {
+    internal unsafe static int cag(IntArray* self) {
         return (*((int*)((byte*)self + 8)) - 1);
     }
 
     /// <summary>
     /// Shrink-to-fit for int elements. A zero count frees the buffer and leaves a null pointer.
     /// </summary>
-    internal unsafe static void cai(mb* self) {
+    internal unsafe static void cai(IntArray* self) {
         int count = *((int*)((byte*)self + 8));
         if (count != *((int*)((byte*)self + 12))) {
             int* newData = null;
@@ -758,11 +758,11 @@ internal partial class Module1 {
         }
     }
 
-    internal unsafe static void caj(mb* self) {
+    internal unsafe static void caj(IntArray* self) {
         cah(self, 0, -1);
     }
 
-    internal unsafe static int* cak(mb* self, int nIndex) {
+    internal unsafe static int* cak(IntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((int**)((byte*)self + 4)) + nIndex;
         }
@@ -770,7 +770,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static int* ckk(mb* self, int nIndex) {
+    internal unsafe static int* ckk(IntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((int**)((byte*)self + 4)) + nIndex;
         }
@@ -778,7 +778,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static int* cam(mb* self, int nIndex) {
+    internal unsafe static int* cam(IntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((int**)((byte*)self + 4)) + nIndex;
         }
@@ -786,7 +786,7 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static int* ckl(mb* self, int nIndex) {
+    internal unsafe static int* ckl(IntArray* self, int nIndex) {
         if ((nIndex >= 0) && (nIndex < *((int*)((byte*)self + 8)))) {
             return *((int**)((byte*)self + 4)) + nIndex;
         }
@@ -794,15 +794,15 @@ internal partial class Module1 {
         return null;
     }
 
-    internal unsafe static int* can(mb* self) {
+    internal unsafe static int* can(IntArray* self) {
         return *((int**)((byte*)self + 4));
     }
 
-    internal unsafe static int* ckm(mb* self) {
+    internal unsafe static int* ckm(IntArray* self) {
         return *((int**)((byte*)self + 4));
     }
 
-    internal unsafe static int cap(mb* self, int* newElement) {
+    internal unsafe static int cap(IntArray* self, int* newElement) {
         int count = *((int*)((byte*)self + 8));
         cao(self, count, newElement);
         return count;
@@ -811,7 +811,7 @@ internal partial class Module1 {
     /// <summary>
     /// Appends src and returns the old size; appending an array to itself throws.
     /// </summary>
-    internal unsafe static int caq(mb* self, mb* src) {
+    internal unsafe static int caq(IntArray* self, IntArray* src) {
         if (self == src) {
             AfxThrowInvalidArgException();
         }
@@ -837,7 +837,7 @@ internal partial class Module1 {
     /// <summary>
     /// Copy-assigns from src; self-assignment does nothing.
     /// </summary>
-    internal unsafe static void car(mb* self, mb* src) {
+    internal unsafe static void car(IntArray* self, IntArray* src) {
         if (self != src) {
             cah(self, *((int*)((byte*)src + 8)), -1);
             int remaining = *((int*)((byte*)src + 8));

@@ -118,29 +118,29 @@ internal partial class Module1
 	// Strings
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool cga(ATL.bm* self)
+	internal unsafe static bool cga(ATL.CSimpleStringT* self)
 	{
 		return chb(self)==0;
 	}
 
-	internal unsafe static int chb(ATL.bm* self)
+	internal unsafe static int chb(ATL.CSimpleStringT* self)
 	{
 		return *((int*)(*((byte**)self)-4));
 	}
 
-	internal unsafe static sbyte* chc(ATL.bm* self)
+	internal unsafe static sbyte* chc(ATL.CSimpleStringT* self)
 	{
 		return *((sbyte**)self);
 	}
 
-	internal unsafe static void cgp(ATL.bh* self)
+	internal unsafe static void cgp(ATL.CStringT* self)
 	{
 		sbyte empty=0;
 		*((sbyte**)self)=null;
 		cgq(self, &empty);
 	}
 
-	internal unsafe static void cgp(ATL.bh* self, ATL.bh* other)
+	internal unsafe static void cgp(ATL.CStringT* self, ATL.CStringT* other)
 	{
 		*((sbyte**)self)=null;
 		cgq(self, other);
@@ -150,7 +150,7 @@ internal partial class Module1
 	/// Assigns a copy of lpsz. The new text is stored before the old is released, so a string can
 	/// be assigned its own text.
 	/// </summary>
-	internal unsafe static void cgq(ATL.bh* self, sbyte* lpsz)
+	internal unsafe static void cgq(ATL.CStringT* self, sbyte* lpsz)
 	{
 		int length=0;
 		while(lpsz[length]!=0)
@@ -168,12 +168,12 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void cgq(ATL.bh* self, ATL.bh* other)
+	internal unsafe static void cgq(ATL.CStringT* self, ATL.CStringT* other)
 	{
-		cgq(self, chc((ATL.bm*)other));
+		cgq(self, chc((ATL.CSimpleStringT*)other));
 	}
 
-	internal unsafe static void cgr(ATL.bh* self)
+	internal unsafe static void cgr(ATL.CStringT* self)
 	{
 		delete(*((byte**)self)-4);
 	}
@@ -185,7 +185,7 @@ internal partial class Module1
 	{
 		for(int i=0; i<*((int*)((byte*)self+8)); i++)
 		{
-			cgr((ATL.bh*)(*((byte**)((byte*)self+4))+i*4));
+			cgr((ATL.CStringT*)(*((byte**)((byte*)self+4))+i*4));
 		}
 		chd(*((void**)((byte*)self+4)));
 		*((void**)((byte*)self+4))=null;
@@ -204,7 +204,7 @@ internal partial class Module1
 		byte* data=count!=0 ? (byte*)civ((uint)(count*4)) : null;
 		for(int i=0; i<count; i++)
 		{
-			cgp((ATL.bh*)(data+i*4), (ATL.bh*)(*((byte**)((byte*)other+4))+i*4));
+			cgp((ATL.CStringT*)(data+i*4), (ATL.CStringT*)(*((byte**)((byte*)other+4))+i*4));
 		}
 		*((byte**)((byte*)self+4))=data;
 		*((int*)((byte*)self+8))=count;
@@ -288,17 +288,17 @@ internal partial class Module1
 		SetSize(self, nNewSize, nGrowBy, 4);
 	}
 
-	internal unsafe static void byr(lz* self, int nNewSize, int nGrowBy)
+	internal unsafe static void byr(DoubleArray* self, int nNewSize, int nGrowBy)
 	{
 		SetSize(self, nNewSize, nGrowBy, 8);
 	}
 
-	internal unsafe static void bzm(ma* self, int nNewSize, int nGrowBy)
+	internal unsafe static void bzm(UIntArray* self, int nNewSize, int nGrowBy)
 	{
 		SetSize(self, nNewSize, nGrowBy, 4);
 	}
 
-	internal unsafe static void cah(mb* self, int nNewSize, int nGrowBy)
+	internal unsafe static void cah(IntArray* self, int nNewSize, int nGrowBy)
 	{
 		SetSize(self, nNewSize, nGrowBy, 4);
 	}
@@ -324,17 +324,17 @@ internal partial class Module1
 		SetAtGrow(self, nIndex, (IntPtr)newElement);
 	}
 
-	internal unsafe static void byy(lz* self, int nIndex, double* newElement)
+	internal unsafe static void byy(DoubleArray* self, int nIndex, double* newElement)
 	{
 		SetAtGrow(self, nIndex, *newElement);
 	}
 
-	internal unsafe static void bzt(ma* self, int nIndex, uint* newElement)
+	internal unsafe static void bzt(UIntArray* self, int nIndex, uint* newElement)
 	{
 		SetAtGrow(self, nIndex, *newElement);
 	}
 
-	internal unsafe static void cao(mb* self, int nIndex, int* newElement)
+	internal unsafe static void cao(IntArray* self, int nIndex, int* newElement)
 	{
 		SetAtGrow(self, nIndex, *newElement);
 	}
@@ -417,7 +417,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void cct(mf* self, mf* other)
+	internal unsafe static void cct(FieldDefPtrArray* self, FieldDefPtrArray* other)
 	{
 		if(self!=other)
 		{
@@ -431,7 +431,7 @@ internal partial class Module1
 	/// Appends src's elements to self: the same pointers when shareElements is set, else copies made
 	/// through aqz.
 	/// </summary>
-	internal unsafe static void axn(bi* self, bi* src, [MarshalAs(UnmanagedType.U1)] bool shareElements)
+	internal unsafe static void axn(IdentDatePtrArray* self, IdentDatePtrArray* src, [MarshalAs(UnmanagedType.U1)] bool shareElements)
 	{
 		for(int i=0; i<*((int*)((byte*)src+8)); i++)
 		{
@@ -483,7 +483,7 @@ internal partial class Module1
 	/// <summary>
 	/// Inserts nCount copies of newElement at nIndex, copied through cie.
 	/// </summary>
-	internal unsafe static void ccl(me* self, int nIndex, FieldDef* newElement, int nCount)
+	internal unsafe static void ccl(FieldDefArray* self, int nIndex, FieldDef* newElement, int nCount)
 	{
 		byte* at=OpenGap(self, nIndex, nCount, 0x70);
 		for(int i=0; i<nCount; i++)
@@ -495,7 +495,7 @@ internal partial class Module1
 	/// <summary>
 	/// Tears down every definition, then frees the buffer.
 	/// </summary>
-	internal unsafe static void ccn(me* self)
+	internal unsafe static void ccn(FieldDefArray* self)
 	{
 		for(int i=0; i<*((int*)((byte*)self+8)); i++)
 		{
@@ -707,10 +707,10 @@ internal partial class Module1
 		*((int*)((byte*)self+16))=0;
 		*((int*)((byte*)self+20))=0;
 		*((int*)((byte*)self+28))=0;
-		cgp((ATL.bh*)((byte*)self+36));
+		cgp((ATL.CStringT*)((byte*)self+36));
 		if(service!=null)
 		{
-			cgq((ATL.bh*)((byte*)self+36), service);
+			cgq((ATL.CStringT*)((byte*)self+36), service);
 		}
 		return self;
 	}

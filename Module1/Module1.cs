@@ -25,19 +25,19 @@ internal partial class Module1
 
 	internal unsafe static int aqi(SqlConnection* self)
 	{
-		return cga((ATL.bm*)((byte*)self+36)) ? 1 : 0;
+		return cga((ATL.CSimpleStringT*)((byte*)self+36)) ? 1 : 0;
 	}
 
 	internal unsafe static sbyte* aqj(SqlConnection* self)
 	{
-		return chc((ATL.bm*)((byte*)self+36));
+		return chc((ATL.CSimpleStringT*)((byte*)self+36));
 	}
 
 	internal unsafe static void aqk(SqlConnection* self, SqlConnection* pConnect)
 	{
 		// Copies the string at offset 36 and the int at offset 20 from pConnect. The remaining
 		// fields at offsets 12, 16 and 28 are not copied.
-		cgq((ATL.bh*)((byte*)self+36), (ATL.bh*)((byte*)pConnect+36));
+		cgq((ATL.CStringT*)((byte*)self+36), (ATL.CStringT*)((byte*)pConnect+36));
 		*((int*)((byte*)self+20))=*((int*)((byte*)pConnect+20));
 	}
 
@@ -98,15 +98,15 @@ internal partial class Module1
 		cgz(self, 0, null);
 	}
 
-	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, ATL.bh* @var)
+	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, ATL.CStringT* @var)
 	{
 		// Length passed on is chb plus one, which leaves room for the terminating null.
-		return aqt(self, varname, chc((ATL.bm*)@var), chb((ATL.bm*)@var)+1);
+		return aqt(self, varname, chc((ATL.CSimpleStringT*)@var), chb((ATL.CSimpleStringT*)@var)+1);
 	}
 
-	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, ATL.bh* @var, short* indicator)
+	internal unsafe static int aqt(SqlCursor* self, sbyte* varname, ATL.CStringT* @var, short* indicator)
 	{
-		return aqt(self, varname, chc((ATL.bm*)@var), chb((ATL.bm*)@var)+1, indicator);
+		return aqt(self, varname, chc((ATL.CSimpleStringT*)@var), chb((ATL.CSimpleStringT*)@var)+1, indicator);
 	}
 
 	internal unsafe static int aqu(SqlCursor* self)
@@ -222,43 +222,43 @@ internal partial class Module1
 		return aze((ATL.COleDateTime*)((byte*)self+52), (ATL.COleDateTime*)((byte*)other+52)) ? 1 : 0;
 	}
 
-	internal unsafe static void arn(bi* self)
+	internal unsafe static void arn(IdentDatePtrArray* self)
 	{
 		cgs((MObArray*)self);
 	}
 
 	internal unsafe static IdentDates* arp(IdentDates* self, IdentDates* other)
 	{
-		axm((bi*)self, (bi*)other);
+		axm((IdentDatePtrArray*)self, (IdentDatePtrArray*)other);
 		return self;
 	}
 
 	internal unsafe static Password* art(Password* self)
 	{
-		cgp((ATL.bh*)self);
+		cgp((ATL.CStringT*)self);
 		return self;
 	}
 
 	internal unsafe static void aru(Password* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static Password* arv(Password* self, sbyte* lpsz)
 	{
-		cgq((ATL.bh*)self, lpsz);
+		cgq((ATL.CStringT*)self, lpsz);
 		return self;
 	}
 
 	internal unsafe static Password* art(Password* self, Password* other)
 	{
-		cgp((ATL.bh*)self, (ATL.bh*)other);
+		cgp((ATL.CStringT*)self, (ATL.CStringT*)other);
 		return self;
 	}
 
 	internal unsafe static Password* arv(Password* self, Password* other)
 	{
-		cgq((ATL.bh*)self, (ATL.bh*)other);
+		cgq((ATL.CStringT*)self, (ATL.CStringT*)other);
 		return self;
 	}
 
@@ -317,7 +317,7 @@ internal partial class Module1
 		*((int*)((byte*)self+4))=*((int*)((byte*)other+4));
 		*((int*)((byte*)self+8))=*((int*)((byte*)other+8));
 		*((float*)((byte*)self+12))=*((float*)((byte*)other+12));
-		cgq((ATL.bh*)((byte*)self+16), (ATL.bh*)((byte*)other+16));
+		cgq((ATL.CStringT*)((byte*)self+16), (ATL.CStringT*)((byte*)other+16));
 		cgn((MStringArray*)((byte*)self+20), (MStringArray*)((byte*)other+20));
 		return self;
 	}
@@ -345,7 +345,7 @@ internal partial class Module1
 	/// Any index outside 0 to count-1 throws through AfxThrowInvalidArgException, and the null
 	/// return after it is never reached.
 	/// </summary>
-	internal unsafe static IdentDate** ass(bi* self, int nIndex)
+	internal unsafe static IdentDate** ass(IdentDatePtrArray* self, int nIndex)
 	{
 		if(nIndex>=0 && nIndex<*((int*)((byte*)self+8)))
 		{
@@ -355,12 +355,12 @@ internal partial class Module1
 		return null;
 	}
 
-	internal unsafe static IdentDate* asu(bi* self, int nIndex)
+	internal unsafe static IdentDate* asu(IdentDatePtrArray* self, int nIndex)
 	{
 		return (IdentDate*)cgi((MObArray*)self, nIndex);
 	}
 
-	internal unsafe static void asv(bi* self, int nIndex, IdentDate* newElement)
+	internal unsafe static void asv(IdentDatePtrArray* self, int nIndex, IdentDate* newElement)
 	{
 		cgh((CObArray*)self, nIndex, (CObject*)newElement);
 	}
@@ -368,7 +368,7 @@ internal partial class Module1
 	/// <summary>
 	/// Appends at index count, so cgh grows the array. It returns the new element's index.
 	/// </summary>
-	internal unsafe static int asw(bi* self, IdentDate* newElement)
+	internal unsafe static int asw(IdentDatePtrArray* self, IdentDate* newElement)
 	{
 		int v;
 		v=*((int*)((byte*)self+8));
@@ -376,17 +376,17 @@ internal partial class Module1
 		return v;
 	}
 
-	internal unsafe static void asx(bi* self, int nIndex, IdentDate* newElement, int nCount)
+	internal unsafe static void asx(IdentDatePtrArray* self, int nIndex, IdentDate* newElement, int nCount)
 	{
 		cgg((CObArray*)self, nIndex, (CObject*)newElement, nCount);
 	}
 
-	internal unsafe static void asx(bi* self, int nStartIndex, bi* pNewArray)
+	internal unsafe static void asx(IdentDatePtrArray* self, int nStartIndex, IdentDatePtrArray* pNewArray)
 	{
 		cgg((CObArray*)self, nStartIndex, (CObArray*)pNewArray);
 	}
 
-	internal unsafe static IdentDate** cjp(bi* self, int nIndex)
+	internal unsafe static IdentDate** cjp(IdentDatePtrArray* self, int nIndex)
 	{
 		if(nIndex>=0 && nIndex<*((int*)((byte*)self+8)))
 		{
@@ -400,7 +400,7 @@ internal partial class Module1
 	/// Deleting destructor: bit 0 of flags decides whether the memory is freed after cgs runs. The
 	/// pointer is returned either way.
 	/// </summary>
-	internal unsafe static void* atf(bi* self, uint flags)
+	internal unsafe static void* atf(IdentDatePtrArray* self, uint flags)
 	{
 		cgs((MObArray*)self);
 		if((flags&1)!=0)
@@ -873,7 +873,7 @@ internal partial class Module1
 	/// This loop ends only if cgi shrinks donor on each call. The value at self+8 is read through a
 	/// pointer each time, so every append lands at self's current end.
 	/// </summary>
-	internal unsafe static void axi(bi* self, bi* donor)
+	internal unsafe static void axi(IdentDatePtrArray* self, IdentDatePtrArray* donor)
 	{
 		IdentDate* v;
 		if(*((int*)((byte*)donor+8))>0)
@@ -892,7 +892,7 @@ internal partial class Module1
 	/// Returns self's element count from before the append, which is the index of the first appended
 	/// element.
 	/// </summary>
-	internal unsafe static int axj(bi* self, bi* src)
+	internal unsafe static int axj(IdentDatePtrArray* self, IdentDatePtrArray* src)
 	{
 		int v;
 		v=*((int*)((byte*)self+8));
@@ -905,7 +905,7 @@ internal partial class Module1
 	/// with -1 meaning all of them. Self-assignment is skipped so src is not cleared before it is
 	/// copied.
 	/// </summary>
-	internal unsafe static void axk(bi* self, bi* src)
+	internal unsafe static void axk(IdentDatePtrArray* self, IdentDatePtrArray* src)
 	{
 		if(self!=src)
 		{
@@ -925,7 +925,7 @@ internal partial class Module1
 	/// Passes true to axn and then zeroes the int at offset 20. After this, a later clear of self goes
 	/// through cgd rather than cge.
 	/// </summary>
-	internal unsafe static void axl(bi* self, bi* src)
+	internal unsafe static void axl(IdentDatePtrArray* self, IdentDatePtrArray* src)
 	{
 		if(self!=src)
 		{
@@ -939,7 +939,7 @@ internal partial class Module1
 	/// Assignment operator with the same clear-then-copy order as axk. It returns self so calls can be
 	/// chained.
 	/// </summary>
-	internal unsafe static bi* axm(bi* self, bi* rhs)
+	internal unsafe static IdentDatePtrArray* axm(IdentDatePtrArray* self, IdentDatePtrArray* rhs)
 	{
 		if(self==rhs)
 		{
@@ -972,7 +972,7 @@ internal partial class Module1
 
 	internal unsafe static void axq(std.bt* _Alval, std.cq* _Pdest)
 	{
-		cgr((ATL.bh*)_Pdest);
+		cgr((ATL.CStringT*)_Pdest);
 	}
 
 	internal unsafe static std.ch* axr(std.ch* self, std.bt* other)
@@ -987,7 +987,7 @@ internal partial class Module1
 
 	internal unsafe static void axu(std.bx* _Alval, std.cs* _Pdest)
 	{
-		cgr((ATL.bh*)_Pdest);
+		cgr((ATL.CStringT*)_Pdest);
 	}
 
 	internal unsafe static std.ck* axv(std.ck* self, std.bx* other)
@@ -1002,7 +1002,7 @@ internal partial class Module1
 
 	internal unsafe static void axy(std.cc* _Alval, std.cu* _Pdest)
 	{
-		cgr((ATL.bh*)_Pdest);
+		cgr((ATL.CStringT*)_Pdest);
 	}
 
 	internal unsafe static std.cn* axz(std.cn* self, std.cc* other)
@@ -1012,17 +1012,17 @@ internal partial class Module1
 
 	internal unsafe static void ayb(std.bt* self, std.cq* _Ptr)
 	{
-		cgr((ATL.bh*)_Ptr);
+		cgr((ATL.CStringT*)_Ptr);
 	}
 
 	internal unsafe static void ayc(std.bx* self, std.cs* _Ptr)
 	{
-		cgr((ATL.bh*)_Ptr);
+		cgr((ATL.CStringT*)_Ptr);
 	}
 
 	internal unsafe static void ayd(std.cc* self, std.cu* _Ptr)
 	{
-		cgr((ATL.bh*)_Ptr);
+		cgr((ATL.CStringT*)_Ptr);
 	}
 
 	internal unsafe static sbyte* aye(sbyte* _Arg)
@@ -1032,17 +1032,17 @@ internal partial class Module1
 
 	internal unsafe static void ayf(std.cq* _Ptr)
 	{
-		cgr((ATL.bh*)_Ptr);
+		cgr((ATL.CStringT*)_Ptr);
 	}
 
 	internal unsafe static void ayg(std.cs* _Ptr)
 	{
-		cgr((ATL.bh*)_Ptr);
+		cgr((ATL.CStringT*)_Ptr);
 	}
 
 	internal unsafe static void ayh(std.cu* _Ptr)
 	{
-		cgr((ATL.bh*)_Ptr);
+		cgr((ATL.CStringT*)_Ptr);
 	}
 
 	/// <summary>
@@ -1050,7 +1050,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void* ayi(std.cq* self, uint flags)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 		if((flags&1)!=0)
 		{
 			delete(self);
@@ -1060,7 +1060,7 @@ internal partial class Module1
 
 	internal unsafe static void* ayj(std.cs* self, uint flags)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 		if((flags&1)!=0)
 		{
 			delete(self);
@@ -1070,7 +1070,7 @@ internal partial class Module1
 
 	internal unsafe static void* ayk(std.cu* self, uint flags)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 		if((flags&1)!=0)
 		{
 			delete(self);
@@ -1080,32 +1080,32 @@ internal partial class Module1
 
 	internal unsafe static void ayl(std.cq* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static void aym(std.cs* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static void ayn(std.cu* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static void ayo(std.cz* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static void ayp(std.da* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static void ayq(std.db* self)
 	{
-		cgr((ATL.bh*)self);
+		cgr((ATL.CStringT*)self);
 	}
 
 	internal unsafe static void ayr(CObArray* self)

@@ -1,6 +1,6 @@
 // The native types of the module. The managed half only points at them and reaches their fields
 // by byte offset, so each is declared here as an empty struct.
-internal struct bi { }
+internal struct IdentDatePtrArray { }
 internal struct CArchive { }
 internal struct CDumpContext { }
 internal struct CEmpowerAnalyticsUtil { }
@@ -25,12 +25,12 @@ internal struct FieldOleDate { }
 internal struct FieldStructure { }
 internal struct IdentDate { }
 internal struct IdentDates { }
-internal struct lz { }
-internal struct ma { }
-internal struct mb { }
-internal struct mc { }
-internal struct me { }
-internal struct mf { }
+internal struct DoubleArray { }
+internal struct UIntArray { }
+internal struct IntArray { }
+internal struct SortParamArray { }
+internal struct FieldDefArray { }
+internal struct FieldDefPtrArray { }
 internal struct MObArray { }
 internal struct MStringArray { }
 internal struct OCIEnv { }
@@ -91,6 +91,6 @@ namespace std
 namespace ATL
 {
 	internal struct COleDateTime { }
-	internal struct bh { }
-	internal struct bm { }
+	internal struct CStringT { }
+	internal struct CSimpleStringT { }
 }
